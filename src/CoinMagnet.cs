@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CoinMagnet : MonoBehaviour
+{
+    public float attractSpeed = 5.0f;
+    public float attractMaxDistance = 10.0f;
+
+    void Update()
+    {
+        foreach (var coin in Singleton<GameManager>.Instance.spawnedCoins)
+        {
+            coin.transform.position = Vector3.MoveTowards(
+                coin.transform.position, transform.position, Time.deltaTime * attractSpeed);
+        }
+    }
+}

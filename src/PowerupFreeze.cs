@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class PowerupFreeze : Powerup
+{
+    public float freezeDuration = 5f;
+
+    bool isTick;
+
+    protected override void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player")
+        {
+            Singleton<GameManager>.Instance.FreezeEnemies(freezeDuration);
+        }
+
+        base.OnTriggerEnter(other);
+    }
+}

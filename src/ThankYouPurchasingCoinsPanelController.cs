@@ -1,0 +1,21 @@
+/*
+ * Purchase confirmation for coins: it hides the banner while shown and, on claim, closes itself
+ * and asks the UI manager to burst 1000 coins.
+ */
+using UnityEngine;
+
+public class ThankYouPurchasingCoinsPanelController : MonoBehaviour
+{
+
+	// Use this for initialization
+	void Start ()
+    {
+        Singleton<GameManager>.Instance.HideAdmobBannerAd();
+    }
+	
+	public void OnButtonClaimPurchase()
+    {
+        Singleton<UIManager>.Instance.CloseThankYouPurchasingCoins();
+        Singleton<UIManager>.Instance.BurstCoins(1000);
+    }
+}

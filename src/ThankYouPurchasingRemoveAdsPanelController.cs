@@ -1,0 +1,21 @@
+/*
+ * Purchase confirmation for ad removal that hides the banner when it appears and closes itself
+ * through the UI manager on claim.
+ */
+using UnityEngine;
+
+public class ThankYouPurchasingRemoveAdsPanelController : MonoBehaviour
+{
+
+	// Use this for initialization
+	void Start ()
+    {
+        Singleton<GameManager>.Instance.HideAdmobBannerAd();
+	}
+	
+
+    public void OnButtonClaimPurchase()
+    {
+        Singleton<UIManager>.Instance.CloseThankYouPurchasingRemoveAds();
+    }
+}
