@@ -46,4 +46,15 @@ public class Constants
     public static string PrefKeyIsRatedGame = "PrefKeyIsRatedGame";
     public static string PrefKeyNumOpenStoreHouseAd = "PrefKeyNumOpenStoreHouseAd";
     public static string PrefKeyNumCloseHouseAd = "PrefKeyNumCloseHouseAd";
+
+    // Tags
+    public static string TagPlayer = "Player";
+    public static string TagEnemy = "Enemy";
+    public static string TagBullet = "Bullet";
+    public static string TagMissile = "Missile";
+    public static string TagPowerupBox = "PowerupBox";
+    public static string TagPowerupItem = "PowerupItem";
+    public static string TagCoin = "Coin";
+    public static string TagShield = "Shield";
+    public static string TagBoundary = "Boundary";
 }

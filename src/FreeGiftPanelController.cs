@@ -19,12 +19,12 @@ public class FreeGiftPanelController : MonoBehaviour {
 
     private void OnEnable() {
         EventManager.StartListening("TouchedGiftBox", OnTouchedGiftBox);
-        EventManager.StartListening<int>("OpenedGiftBox", OnOpenedGiftBox);
+        EventManager.StartListening("OpenedGiftBox", OnOpenedGiftBox);
     }
 
     private void OnDisable() {
         EventManager.StopListening("TouchedGiftBox", OnTouchedGiftBox);
-        EventManager.StopListening<int>("OpenedGiftBox", OnOpenedGiftBox);
+        EventManager.StopListening("OpenedGiftBox", OnOpenedGiftBox);
     }
 
     private void OnTouchedGiftBox() {

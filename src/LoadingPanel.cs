@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using TextEffects;
 
 public class LoadingPanel : MonoBehaviour {
 	public Transform logo;

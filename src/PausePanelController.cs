@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using TextEffects;
 
 public class PausePanelController : MonoBehaviour {
 
