@@ -49,7 +49,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                Debug.LogError(e.GetType().Name + " in a tween callback: " + e.Message + "\n" + e.StackTrace);
+                Engine.Report(e);
             }
         }
 
@@ -69,7 +69,7 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    Debug.LogError(e.GetType().Name + " in a tween: " + e.Message + "\n" + e.StackTrace);
+                    Engine.Report(e);
                     t.DoKill(false);
                 }
             }
@@ -114,12 +114,6 @@ namespace DG.Tweening
                 case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return t * (2f - t);
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-                case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return (1f - (float)Math.Cos(t * Math.PI)) / 2f;
                 case Ease.InExpo: return (float)Math.Pow(2, 10 * (t - 1));
                 case Ease.OutExpo: return 1f - (float)Math.Pow(2, -10 * t);
                 case Ease.InOutExpo: return t < 0.5f ? (float)Math.Pow(2, 20 * t - 10) / 2f : 1f - (float)Math.Pow(2, 10 - 20 * t) / 2f;

@@ -109,7 +109,8 @@ namespace DG.Tweening
         public static Tweener DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
             Tweener tw = new Tweener(t, () => t.localScale, v => t.localScale = v, Vector3.zero, duration);
-            tw.shape = (s, e, f) => s + punch * Punch(f, vibrato, elasticity);
+            int swings = Swings(vibrato, duration);
+            tw.shape = (s, e, f) => s + punch * Punch(f, swings, elasticity);
             tw.ease = Ease.Linear;
             return tw;
         }
@@ -117,7 +118,8 @@ namespace DG.Tweening
         public static Tweener DOPunchRotation(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
             Tweener tw = Rotating(t, duration);
-            tw.shape = (s, e, f) => punch * Punch(f, vibrato, elasticity);
+            int swings = Swings(vibrato, duration);
+            tw.shape = (s, e, f) => punch * Punch(f, swings, elasticity);
             return tw;
         }
 
@@ -178,12 +180,14 @@ namespace DG.Tweening
             return tw;
         }
 
-        // A swing that dies away: vibrato half-swings, the ones back scaled by elasticity; 0 at both ends.
-        static float Punch(float f, int vibrato, float elasticity)
+        static int Swings(int vibrato, float duration) { return Math.Max(1, (int)Math.Round(vibrato * duration)); }
+
+        // A swing that dies away: vibrato half-swings a second, the ones back scaled by elasticity; 0 at both ends.
+        static float Punch(float f, int swings, float elasticity)
         {
             if (f <= 0f || f >= 1f)
                 return 0f;
-            float s = (float)Math.Sin(Math.PI * Math.Max(1, vibrato) * f);
+            float s = (float)Math.Sin(Math.PI * swings * f);
             if (s < 0f)
                 s *= Mathf.Clamp01(elasticity);
             return s * (1f - f);
