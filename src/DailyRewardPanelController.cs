@@ -76,7 +76,7 @@ public class DailyRewardPanelController : MonoBehaviour {
         rows[activeRowIndex].GetComponent<RawImage>().color = new Color(0.0627451f, 0.0627451f, 0.0627451f, 0.7529412f);
         rows[activeRowIndex].GetComponent<CanvasGroup>().alpha = 0.3f;
 
-        var daysInARowValue = PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow, 1);
+        var daysInARowValue = PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow, 2);
         var rewardValue = GameManager.Instance.GetComponent<DailyRewardManager>()
             .GetDailyRewardValue(daysInARowValue);
         if (rewardValue > 0) {

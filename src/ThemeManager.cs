@@ -73,8 +73,8 @@ public class ThemeManager : MonoBehaviour
 		}
 		else if (currentTheme == Theme.QUANTUM)
 		{
-			groundMaterial = seaGroundMaterial;
-			groundObjects = seaObjectPrefabs;
+			groundMaterial = quantumGroundMaterial;
+			groundObjects = quantumObjectsPrefabs;
 		}
 	}
 }
