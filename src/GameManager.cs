@@ -715,6 +715,7 @@ public class GameManager : Singleton<GameManager>
 
     public void RegisterForNotifications()
     {
+        UnityEngine.iOS.NotificationServices.RegisterForNotifications(UnityEngine.iOS.NotificationType.Alert | UnityEngine.iOS.NotificationType.Badge | UnityEngine.iOS.NotificationType.Sound);
     }
 
     void ScheduleNotification()
