@@ -31,6 +31,8 @@ public class GameOver2PanelController : MonoBehaviour {
 
 		scoreText.text = "Score: " + Singleton<GameManager>.Instance.score;
 
+		ShowMiddleButtons ();
+
 		int prefsBestScore = PlayerPrefs.GetInt (Constants.PrefKeyBestScore, 0);
 		if (Singleton<GameManager>.Instance.score > prefsBestScore) {
 			Singleton<GameManager>.Instance.bestScore = Singleton<GameManager>.Instance.score;
@@ -44,7 +46,6 @@ public class GameOver2PanelController : MonoBehaviour {
 			bestScoreText.color = Color.white;
 		}
 
-		ShowMiddleButtons ();
 		ShowBottomButtons ();
 	}
 

@@ -103,7 +103,8 @@ namespace UnityEngine
             if (c is Collider col)
             {
                 if (live && !colliders.Contains(col)) colliders.Add(col);
-                else if (!live) colliders.Remove(col);
+                else if (!live && colliders.Remove(col))
+                    touching.RemoveWhere(pair => pair.Item1 == col || pair.Item2 == col);
             }
             else if (c is Rigidbody rb)
             {
