@@ -64,4 +64,21 @@ public abstract class GameTest : IDisposable
     protected static T Panel<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
     protected static bool IsOpen(string panel) { return UI.panelNamesStack.Contains(panel); }
+
+    /// <summary>What the stand-in services print while the action runs.</summary>
+    protected static string Capture(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter captured = new StringWriter();
+        Console.SetOut(captured);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return captured.ToString();
+    }
 }

@@ -183,7 +183,7 @@ public class RewardTests : GameTest
         Assert.All(ProductIds, id => Assert.NotNull(purchaser.GetProduct(id)));
         int coins = Game.numCoins;
 
-        string log = CaptureConsole(() =>
+        string log = Capture(() =>
         {
             Do("press UIManager OnButtonShop");
             Run(0.1f);
@@ -267,7 +267,7 @@ public class RewardTests : GameTest
     [Fact]
     public void LeaderboardGetsTheScoreAndShareGetsTheScreenshot()
     {
-        string log = CaptureConsole(() =>
+        string log = Capture(() =>
         {
             GameOver(3);
             Do("press GameOver2Panel OnButtonLeaderboard");
@@ -598,15 +598,5 @@ public class RewardTests : GameTest
             values.Add(read());
         }
         return values;
-    }
-
-    static string CaptureConsole(Action action)
-    {
-        TextWriter original = Console.Out;
-        StringWriter captured = new StringWriter();
-        Console.SetOut(captured);
-        try { action(); }
-        finally { Console.SetOut(original); }
-        return captured.ToString();
     }
 }

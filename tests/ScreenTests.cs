@@ -544,19 +544,4 @@ public class ScreenTests : GameTest
         return ((BannerView)field.GetValue(Game)).IsShown;
     }
 
-    static string Capture(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter captured = new StringWriter();
-        Console.SetOut(captured);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return captured.ToString();
-    }
 }

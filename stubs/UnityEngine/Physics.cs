@@ -77,7 +77,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool useGravity = true;
-        public bool isKinematic;
         public Vector3 velocity;
 
         internal override void OnLiveChanged(bool live) { Physics.Track(this, live); }
@@ -120,7 +119,7 @@ namespace UnityEngine
             float dt = Time.fixedDeltaTime;
             foreach (Rigidbody rb in bodies.ToArray())
             {
-                if (!rb || rb.isKinematic || !rb.gameObject.activeInHierarchy)
+                if (!rb || !rb.gameObject.activeInHierarchy)
                     continue;
                 if (rb.useGravity)
                     rb.velocity += gravity * dt;

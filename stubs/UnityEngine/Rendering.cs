@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public Color backgroundColor;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public int cullingMask = -1;
 
         internal override void OnLiveChanged(bool live)
