@@ -18,7 +18,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal string methodName;
         internal object waitingFor;
-        internal float resumeAt;
+        internal double resumeAt;
         internal int lastFrame;
         internal bool done;
     }
@@ -41,14 +41,15 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float time, float rate)> invokes = new List<(MonoBehaviour, string, float, float)>();
-        static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
+        static readonly List<(MonoBehaviour owner, string method, double time, float rate)> invokes = new List<(MonoBehaviour, string, double, float)>();
+        static readonly List<(Object obj, double time)> pendingDestroys = new List<(Object, double)>();
         static readonly Dictionary<int, Action> sceneBuilders = new Dictionary<int, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         static (int index, AsyncOperation op)? pendingScene;
         static bool loading;
 
-        internal static float time, fixedTime;
+        // Kept in double, so that long runs keep their precision; scripts read floats.
+        internal static double time, fixedTime;
         internal static bool inFixedStep;
         internal static int frameCount;
 
@@ -341,9 +342,9 @@ namespace UnityEngine
 
         static void FlushDestroys()
         {
-            List<(Object obj, float time)> due = pendingDestroys.FindAll(p => p.time <= time + 1e-5f);
+            List<(Object obj, double time)> due = pendingDestroys.FindAll(p => p.time <= time + 1e-5f);
             pendingDestroys.RemoveAll(p => p.time <= time + 1e-5f);
-            foreach ((Object obj, float _) in due)
+            foreach ((Object obj, double _) in due)
             {
                 if (Object.IsNull(obj))
                     continue;
@@ -649,10 +650,10 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time => Engine.inFixedStep ? Engine.fixedTime : Engine.time;
+        public static float time => (float)(Engine.inFixedStep ? Engine.fixedTime : Engine.time);
         public static float deltaTime => Engine.inFixedStep ? fixedDeltaTime : Engine.FrameTime;
         public static float fixedDeltaTime => 0.02f;
-        public static float fixedTime => Engine.fixedTime;
+        public static float fixedTime => (float)Engine.fixedTime;
         public static int frameCount => Engine.frameCount;
     }
 }
