@@ -242,7 +242,9 @@ public class ScreenTests : GameTest
         Assert.Equal(5, items.Count);
         Assert.Equal("Locked", items[3].priceText.text);
         Assert.False(items[3].buyButton.interactable);
-        Assert.Contains("0.99", items[4].priceText.text);
+        Assert.Equal("$ 0.99", items[4].priceText.text);
+        Assert.Equal("Grayscale", items[3].playerModel.GetComponent<Renderer>().material.shader.name);
+        Assert.Equal("Standard", items[1].playerModel.GetComponent<Renderer>().material.shader.name);
         Assert.True(items[0].nameText.gameObject.activeSelf);
 
         Do("press CharactersScrollSnap ChangePage 2");
@@ -330,8 +332,8 @@ public class ScreenTests : GameTest
         Do("press UIManager OnButtonShop");
         Run(0.1f);
         ShopPanelController shop = Panel<ShopPanelController>("ShopPanel");
-        Assert.Contains("0.99", shop.removeAdsPriceText.text);
-        Assert.Contains("0.99", shop.coinsPriceText.text);
+        Assert.Equal("$ 0.99", shop.removeAdsPriceText.text);
+        Assert.Equal("$ 0.99", shop.coinsPriceText.text);
         Assert.True(shop.watchAdButton.interactable);
         Assert.True(Game.isPaused);
         Assert.False(BannerShown());
