@@ -479,27 +479,16 @@ public static class Scenes
     static GameObject PlayerPrefab(string id, string name, bool unlocked, bool inAppPurchase, GameObject flyZone, GameObject explosion, GameObject bullet, GameObject missile)
     {
         GameObject go = Obj(name, null, typeof(Player), typeof(AudioSource));
-        go.tag = "Player";
-        go.layer = LayerMask.NameToLayer("Characters");
-        Trigger<BoxCollider>(go).size = new Vector3(1f, 0.5f, 1f);
         Player p = go.GetComponent<Player>();
+        Plane(p, "Player", 100, 4f, 3f, 50, explosion);
         p.playerId = id;
         p.playerName = name;
         p.defaultUnlocked = unlocked;
         p.isInAppPurchase = inAppPurchase;
         p.flyZonePrefab = flyZone;
-        p.initialHealth = 100;
-        p.initialMoveSpeed = 4f;
-        p.turnSpeed = 3f;
-        p.tiltAngle = 30f;
-        p.kamikazeDamage = 50;
-        p.explosionPrefab = explosion;
-        p.explosionSound = Clip(name + "Explosion");
         p.engineAudioSource = go.GetComponent<AudioSource>();
         p.engineAudioClip = Clip(name + "Engine", 2f);
-        GameObject model = Mesh("Model", go.transform);
-        Mesh("Propeller", model.transform).AddComponent<Rotator>().speed = 4f;
-        p.weaponsContainer = Obj("Weapons", go.transform);
+        Mesh("Propeller", go.transform.Find("Model")).AddComponent<Rotator>().speed = 4f;
         Gun(p.weaponsContainer.transform, true, bullet, 0.15f, 12f, 10);
         Launcher(p.weaponsContainer.transform, true, missile, 1f, 8f, 20);
         return Engine.Prefab(go);
@@ -508,28 +497,35 @@ public static class Scenes
     static GameObject EnemyPrefab(string name, int chance, int minLevel, int health, bool missiles, GameObject explosion, GameObject healthBar, GameObject coin, GameObject scoreText, GameObject bullet, GameObject missile)
     {
         GameObject go = Obj(name, null, typeof(Enemy));
-        go.tag = "Enemy";
-        go.layer = LayerMask.NameToLayer("Characters");
-        Trigger<BoxCollider>(go).size = new Vector3(1f, 0.5f, 1f);
         Enemy e = go.GetComponent<Enemy>();
+        Plane(e, "Enemy", health, 2f, 2f, 20, explosion);
         e.chanceToSpawn = chance;
         e.minLevelToSpawn = minLevel;
-        e.initialHealth = health;
-        e.initialMoveSpeed = 2f;
-        e.turnSpeed = 2f;
-        e.tiltAngle = 30f;
-        e.kamikazeDamage = 20;
-        e.explosionPrefab = explosion;
-        e.explosionSound = Clip(name + "Explosion");
         e.healthBarPrefab = healthBar;
         e.coinPrefab = coin;
         e.scoreTextPrefab = scoreText;
-        Mesh("Model", go.transform);
-        e.weaponsContainer = Obj("Weapons", go.transform);
         Gun(e.weaponsContainer.transform, false, bullet, 1.5f, 6f, 5);
         if (missiles)
             Launcher(e.weaponsContainer.transform, false, missile, 4f, 4f, 10);
         return Engine.Prefab(go);
+    }
+
+    // What players and enemies share: tag, layer, collider, flight, explosion, model and weapons.
+    static void Plane(Character c, string tag, int health, float speed, float turnSpeed, int kamikazeDamage, GameObject explosion)
+    {
+        GameObject go = c.gameObject;
+        go.tag = tag;
+        go.layer = LayerMask.NameToLayer("Characters");
+        Trigger<BoxCollider>(go).size = new Vector3(1f, 0.5f, 1f);
+        c.initialHealth = health;
+        c.initialMoveSpeed = speed;
+        c.turnSpeed = turnSpeed;
+        c.tiltAngle = 30f;
+        c.kamikazeDamage = kamikazeDamage;
+        c.explosionPrefab = explosion;
+        c.explosionSound = Clip(go.name + "Explosion");
+        Mesh("Model", go.transform);
+        c.weaponsContainer = Obj("Weapons", go.transform);
     }
 
     static void Gun(Transform weapons, bool isPlayer, GameObject bullet, float fireRate, float speed, int damage)

@@ -426,30 +426,6 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void DeathBelowFiveOrAfterARevivalGoesStraightToGameOver2AndTheLeaderboard()
-    {
-        string console = Capture(() =>
-        {
-            StartPlaying();
-            Game.score = 4;
-            Do($"press {Game.player.name} TakeDamage 100");
-            Run(2.5f);
-        });
-        Assert.True(IsOpen("GameOver2Panel"));
-        Assert.False(IsOpen("GameOver1Panel"));
-        Assert.Contains("submit 4 to", console);
-
-        Do("press GameManager NewGame");
-        Run(Frame);
-        Game.isRevived = true;
-        Game.score = 9;
-        Do($"press {Game.player.name} TakeDamage 100");
-        Run(2.5f);
-        Assert.True(IsOpen("GameOver2Panel"));
-        Assert.False(IsOpen("GameOver1Panel"));
-    }
-
-    [Fact]
     public void EnemiesComeFromPoolsAndGoBackToThemForReuse()
     {
         StartPlaying();

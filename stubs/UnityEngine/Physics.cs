@@ -82,12 +82,7 @@ namespace UnityEngine
         internal override void OnLiveChanged(bool live) { Physics.Track(this, live); }
     }
 
-    public class Collision
-    {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-    }
+    public class Collision { }
 
     public static class Physics
     {
@@ -184,7 +179,7 @@ namespace UnityEngine
         {
             if (!Valid(self))
                 return;
-            object arg = trigger ? other : (object)new Collision { collider = other };
+            object arg = trigger ? other : (object)new Collision();
             Engine.Send(self.gameObject, message, arg);
         }
 
@@ -224,7 +219,7 @@ namespace UnityEngine
                 if (IntersectRay(c.bounds, ray, out float d) && d < best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = c, distance = d };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return hitInfo.collider != null;
