@@ -42,7 +42,15 @@ public static class Scenes
 
     static GameObject Button(string name, Transform parent) { return Ui(name, parent, typeof(Button), typeof(RawImage)); }
 
-    static GameObject BlinkButton(string name, Transform parent) { return Ui(name, parent, typeof(Button), typeof(BlinkingButton)); }
+    static GameObject BlinkButton(string name, Transform parent)
+    {
+        GameObject go = Ui(name, parent, typeof(Button), typeof(BlinkingButton));
+        BlinkingButton blink = go.GetComponent<BlinkingButton>();
+        blink.blinkOnStart = false;
+        blink.blinkColor1 = Color.white;
+        blink.blinkColor2 = Color.yellow;
+        return go;
+    }
 
     static GameObject Mesh(string name, Transform parent, Material material = null)
     {

@@ -24,11 +24,16 @@ public class Character : HittableObject
 
 	public AudioClip engineAudioClip;
 
+	protected override void Awake()
+	{
+		base.Awake();
+
+		moveSpeed = initialMoveSpeed;
+	}
+
 	protected override void Start()
 	{
 		base.Start();
-
-		moveSpeed = initialMoveSpeed;
 
 		if (engineAudioSource) {
 			engineAudioSource.loop = true;

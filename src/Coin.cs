@@ -11,7 +11,9 @@ public class Coin : MonoBehaviour
 
 	private bool isVisible;
 
-	private void Start() {
+	private void OnEnable() {
+		MiscUtil.SetChildrenVisibility(gameObject, true);
+
 		moveSpeed = UnityEngine.Random.Range(1f, 2f);
 
 		transform.rotation = Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0f, 360f), 0));
@@ -21,6 +23,10 @@ public class Coin : MonoBehaviour
 		Invoke(nameof(AutoDestroy), 9f);
 
 		InvokeRepeating(nameof(Blink), 6f, 0.1f);
+	}
+
+	private void OnDisable() {
+		CancelInvoke();
 	}
 
 	private void Update() {

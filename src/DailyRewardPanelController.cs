@@ -99,6 +99,7 @@ public class DailyRewardPanelController : MonoBehaviour {
 
     public void OnButtonClose() {
         UIManager.Instance.CloseDailyReward();
+        UIManager.Instance.ShowGameOver2();
         SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 }

@@ -419,11 +419,11 @@ public class GameManager : Singleton<GameManager>
 
     public void FinishLevel()
     {
+        isStarted = false;
         Sequence sequence = DOTween.Sequence();
 
         // Blow in
         sequence.AppendCallback(()=> {
-            isStarted = false;
             UIManager.Instance.HideAll();
             UIManager.Instance.cloudsCurtain.CloseWithAnimation(true);
 
@@ -483,7 +483,7 @@ public class GameManager : Singleton<GameManager>
         UIManager.Instance.UpdateScore();
         UIManager.Instance.UpdateLevelScore();
 
-        if (currentLevelNumKills >= nextLevelNumKills && !player.GetComponent<Player>().IsDead())
+        if (isStarted && currentLevelNumKills >= nextLevelNumKills && !player.GetComponent<Player>().IsDead())
         {
             FinishLevel();
         }

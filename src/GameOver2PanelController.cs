@@ -78,6 +78,8 @@ public class GameOver2PanelController : MonoBehaviour {
 			rateButton.GetComponent<BlinkingButton>().StartBlinking ();
 		}
 		else {
+			string dailyRewardTimeLeft = Singleton<GameManager> .Instance.GetComponent<DailyRewardManager> ().DailyRewardTimeSpanLeft();
+			dailyRewardTimeLeftLabel.GetComponentInChildren<Text>().text = string.Format("Next Daily Reward in {0}", dailyRewardTimeLeft);
 			if (isDailyRewardAvailable) {
 				dailyRewardButton.SetActive (true);
 				if (!canWatchAd) {

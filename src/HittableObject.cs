@@ -14,10 +14,13 @@ public class HittableObject : MonoBehaviour
 
     protected HealthBar healthBar;
 
-    protected virtual void Start()
+    protected virtual void Awake()
     {
         health = initialHealth;
+    }
 
+    protected virtual void Start()
+    {
         if (healthBarPrefab != null)
         {
             healthBar = Instantiate(healthBarPrefab).GetComponent<HealthBar>();

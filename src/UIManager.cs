@@ -459,7 +459,7 @@ public class UIManager : Singleton<UIManager>
 			coinSequence.Append(coinImgObj.transform.DOMove(numCoinsText.transform.position, UnityEngine.Random.Range(0.25f, 0.5f)).SetEase(Ease.InQuad));
 			coinSequence.AppendCallback(delegate() {
 				GameManager.Instance.numCoins++;
-				numCoinsText.text = string.Format("{0}", GameManager.Instance.numCoins);
+				UpdateCoinScore();
 				// Remove image from scene
 				Destroy(coinImgObj);
 				// Play sfx pickup coin

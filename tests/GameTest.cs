@@ -33,6 +33,8 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        if (Directory.Exists(dataPath))
+            Directory.Delete(dataPath, true);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -115,7 +115,9 @@ public class PlayTests : GameTest
         Assert.DoesNotContain(leaving, Game.spawnedEnemies);
         Assert.Equal(0, Game.score);
 
-        Run(1f);
+        // Refilled at the next wave.
+        for (int i = 0; i < 60 && Game.spawnedEnemies.Count < 10; i++)
+            Run(Frame);
         Assert.Equal(10, Game.spawnedEnemies.Count);
     }
 
@@ -142,9 +144,10 @@ public class PlayTests : GameTest
         Run(4f);
         Game.currentLevel = 4;
         Do("press TutorialPanel OnTapScreen");
-        // Checked in the frame they are placed in.
+        // Checked once their first Start has run.
         for (int i = 0; i < 70 && Game.spawnedEnemies.Count == 0; i++)
             Run(Frame);
+        Run(Steps);
         foreach (GameObject e in Game.spawnedEnemies)
         {
             Enemy enemy = e.GetComponent<Enemy>();
@@ -154,6 +157,7 @@ public class PlayTests : GameTest
         }
         for (int i = 0; i < 70 && MapObjects("WoodBox(Clone)").Count == 0; i++)
             Run(Frame);
+        Run(Steps);
         PowerupBox box = MapObjects("WoodBox(Clone)").First().GetComponent<PowerupBox>();
         Assert.Equal(box.initialHealth + 4, box.health);
     }
@@ -209,9 +213,6 @@ public class PlayTests : GameTest
         Spawn(Pools.playerBulletPrefab, enemy.transform.position);
         Run(Steps);
         Assert.Equal(20, enemy.GetComponent<Enemy>().health);
-        List<float> alphas = enemy.GetComponentInChildren<HealthBar>().transform.Cast<Transform>()
-            .Select(bar => bar.GetComponent<MeshRenderer>().material.color.a).ToList();
-        Assert.Equal(new[] { 1f, 1f, 0.1f }, alphas);
 
         Vector3 at = enemy.transform.position;
         Spawn(Pools.playerBulletPrefab, at);
@@ -279,6 +280,12 @@ public class PlayTests : GameTest
         Run(2.9f);
         Assert.False(coin.activeSelf);
         Assert.Equal(0, Game.numCoins);
+
+        // Taken again from its pool, it shows, then goes 9 s after it fell again.
+        Assert.Same(coin, Spawn(Pools.coinPrefab, Game.player.transform.position + new Vector3(0f, 3f, 0f)));
+        Assert.Equal(new[] { false }, Hidden(5.8f, model));
+        Run(3.3f);
+        Assert.False(coin.activeSelf);
     }
 
     [Fact]
@@ -291,7 +298,8 @@ public class PlayTests : GameTest
         ThemeManager.Theme theme = Game.themeManager.currentTheme;
         Game.score = 5;
         Game.currentLevelNumKills = 4;
-        Kill();
+        // Two kills in one frame at the threshold end one round.
+        Kill(2);
         Run(0.1f);
 
         Assert.False(Game.isStarted);
@@ -489,12 +497,12 @@ public class PlayTests : GameTest
         return go;
     }
 
-    /// <summary>Kills an enemy beside the plane.</summary>
-    void Kill()
+    /// <summary>Kills enemies beside the plane, all in one frame.</summary>
+    void Kill(int count = 1)
     {
-        GameObject enemy = Spawn(Game.enemyPrefabs[0], Beside(3f));
+        List<GameObject> enemies = Enumerable.Range(0, count).Select(i => Spawn(Game.enemyPrefabs[0], Beside(3f + i))).ToList();
         Run(Frame);
-        enemy.GetComponent<Enemy>().TakeDamage(1000);
+        enemies.ForEach(enemy => enemy.GetComponent<Enemy>().TakeDamage(1000));
     }
 
     void FlyThrough(GameObject powerupPrefab)

@@ -29,6 +29,7 @@ public class RewardTests : GameTest
         Run(5f);
         Assert.True(Find("GiftBox(Clone)") == null);
         Assert.Equal(coins + 100, Game.numCoins);
+        Assert.Equal(coins + 100, PlayerPrefs.GetInt(Constants.PrefKeyNumCoins));
         Assert.Equal(1, PlayerPrefs.GetInt(Constants.PrefKeyLastFreeGiftSpanIndex));
         Text timeLeft = Panel<FreeGiftPanelController>("FreeGiftPanel").timeLeftText.GetComponent<Text>();
         Assert.Equal("Next Free Gift in 9m", timeLeft.text);
@@ -83,7 +84,7 @@ public class RewardTests : GameTest
     [Fact]
     public void DailyRewardPaysTheStreakAndStartsANewGame()
     {
-        PlayerPrefs.SetInt(Constants.PrefKeyLastDailyRewardDaysInARow, 3);
+        // No streak saved yet: the first reward is the two days' row.
         SetDailyReward(TimeSpan.FromHours(25));
         PlayerPrefs.Save();
         GameOver();
@@ -94,13 +95,17 @@ public class RewardTests : GameTest
         Run(0.1f);
         DailyRewardPanelController panel = Panel<DailyRewardPanelController>("DailyRewardPanel");
         Assert.Equal(new[] { "25", "50", "75" }, panel.rows.Select(r => RowText(r, "RewardValueText")));
-        Assert.Equal("3 Days in a Row", RowText(panel.rows[1], "DaysInARowText"));
-        Assert.Equal(1f, panel.rows[1].GetComponent<CanvasGroup>().alpha);
+        Assert.Equal("2 Days in a Row", RowText(panel.rows[0], "DaysInARowText"));
+        Assert.Equal(1f, panel.rows[0].GetComponent<CanvasGroup>().alpha);
+        Do("press DailyRewardPanel OnButtonClose");
+        Assert.True(IsOpen("GameOver2Panel"));
 
+        Do("press GameOver2Panel OnButtonDailyReward");
+        Run(0.1f);
         Do("press DailyRewardPanel OnButtonCollectDailyReward");
         Run(4f);
-        Assert.Equal(coins + 50, Game.numCoins);
-        Assert.Equal(4, Streak);
+        Assert.Equal(coins + 25, Game.numCoins);
+        Assert.Equal(2, Streak);
         Assert.False(Game.GetComponent<DailyRewardManager>().IsDailyRewardAvailable());
 
         Do("press DailyRewardPanel OnButtonContinue");

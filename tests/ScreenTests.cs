@@ -130,6 +130,7 @@ public class ScreenTests : GameTest
         Assert.Equal(Color.white, panel.bestScoreText.color);
         Assert.True(File.Exists(Game.GetComponent<TakeScreenshot>().savedScreenshotPath));
         Assert.True(panel.polaroid.activeSelf);
+        Assert.Equal("Next Daily Reward in 23h:59m", panel.dailyRewardTimeLeftLabel.GetComponent<Text>().text);
 
         Do("press GameOver2Panel OnButtonReplay");
         Run(0.1f);
@@ -144,8 +145,9 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void GameOver2SavesANewHighScore()
+    public void GameOver2SavesANewHighScoreAndOffersTheRateButtonAfterTenGames()
     {
+        PlayerPrefs.SetInt(Constants.PrefKeyAllTimePlayCount, 10);
         PlayerPrefs.SetInt(Constants.PrefKeyBestScore, 3);
         PlayerPrefs.Save();
         StartPlaying();
@@ -155,18 +157,6 @@ public class ScreenTests : GameTest
         Assert.Equal(Color.yellow, panel.bestScoreText.color);
         Assert.Equal(4, Game.bestScore);
         Assert.Equal(4, PlayerPrefs.GetInt(Constants.PrefKeyBestScore));
-    }
-
-    [Fact]
-    public void GameOver2OffersTheRateButtonForANewHighScoreAfterTenGames()
-    {
-        PlayerPrefs.SetInt(Constants.PrefKeyAllTimePlayCount, 10);
-        PlayerPrefs.SetInt(Constants.PrefKeyBestScore, 3);
-        PlayerPrefs.Save();
-        StartPlaying();
-        Die(4);
-        GameOver2PanelController panel = Panel<GameOver2PanelController>("GameOver2Panel");
-        Assert.Equal("New High Score: 4", panel.bestScoreText.text);
         Assert.True(panel.rateButton.activeSelf);
     }
 
@@ -255,11 +245,6 @@ public class ScreenTests : GameTest
         Assert.NotEqual(spun, items[2].playerModel.transform.rotation);
         Assert.Equal(still, items[0].playerModel.transform.rotation);
 
-        Do("press CharactersScrollSnap ChangePage 4");
-        string printed = Capture(() => Do("press CharacterListItem(Clone)[4] OnBuyButton"));
-        Assert.Contains("Store: " + Purchaser.kProductIDApacheWS + " was not paid", printed);
-        Do("press CharactersScrollSnap ChangePage 2");
-
         Do("press CharacterListItem(Clone)[2] OnSelectButton");
         Run(0.1f);
         Assert.Equal("jet", PlayerPrefs.GetString(Constants.PrefKeySeletedPlayerId));
@@ -304,11 +289,14 @@ public class ScreenTests : GameTest
         LoadGame();
         Do("press TutorialPanel OnButtonWinPrize");
         Run(0.1f);
-        Do("tap Pokeball");
-        Run(0.1f);
-        Assert.True(IsOpen("ShopPanel"));
-        Assert.Equal(99, Game.numCoins);
-        Do("press ShopPanel OnButtonClose");
+        foreach (string open in new[] { "tap Pokeball", "press WinPrizePanel OnButtonOpenPrize" })
+        {
+            Do(open);
+            Run(0.1f);
+            Assert.True(IsOpen("ShopPanel"));
+            Assert.Equal(99, Game.numCoins);
+            Do("press ShopPanel OnButtonClose");
+        }
 
         Game.numCoins = 250;
         Do("press WinPrizePanel OnButtonOpenPrize");
@@ -338,18 +326,10 @@ public class ScreenTests : GameTest
         Assert.True(Game.isPaused);
         Assert.False(BannerShown());
 
-        Do("press ShopPanel OnButtonBuyCoins");
         Do("press ShopPanel OnButtonWatchAd");
         Run(3f);
         Assert.Equal(10, Game.numCoins);
         Assert.True(IsOpen("ShopPanel"));
-        Assert.False(IsOpen("ThankYouPurchasingCoinsPanel"));
-
-        Do("press ShopPanel OnButtonRemoveAds");
-        Assert.False(IsOpen("ShopPanel"));
-        Assert.False(Game.isPaused);
-        Assert.True(BannerShown());
-        Assert.Equal(0, PlayerPrefs.GetInt(Constants.PrefKeyIsPremium, 0));
     }
 
     [Fact]

@@ -113,10 +113,7 @@ namespace DG.Tweening
             {
                 case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return t * (2f - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
                 case Ease.InExpo: return (float)Math.Pow(2, 10 * (t - 1));
-                case Ease.OutExpo: return 1f - (float)Math.Pow(2, -10 * t);
-                case Ease.InOutExpo: return t < 0.5f ? (float)Math.Pow(2, 20 * t - 10) / 2f : 1f - (float)Math.Pow(2, 10 - 20 * t) / 2f;
                 case Ease.InBack: return t * t * ((Back + 1f) * t - Back);
                 case Ease.OutBack: { float u = t - 1f; return 1f + u * u * ((Back + 1f) * u + Back); }
                 case Ease.InOutBack:

@@ -12,7 +12,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad, InExpo, OutExpo, InOutExpo, InBack, OutBack, InOutBack }
+    public enum Ease { Linear, InQuad, OutQuad, InExpo = 4, InBack = 7, OutBack, InOutBack }
 
     public enum LoopType { Restart, Yoyo }
 

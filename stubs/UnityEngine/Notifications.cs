@@ -7,7 +7,7 @@ using System;
 namespace UnityEngine.iOS
 {
     [Flags]
-    public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+    public enum NotificationType { Badge = 1, Sound = 2, Alert = 4 }
 
     public static class NotificationServices
     {
