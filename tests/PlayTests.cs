@@ -486,7 +486,7 @@ public class PlayTests : GameTest
     /// <summary>A point beside the plane, to its right (or left when negative).</summary>
     static Vector3 Beside(float distance)
     {
-        return Game.player.transform.position + Game.player.transform.right * distance;
+        return Game.player.transform.position + Game.player.transform.rotation * Vector3.right * distance;
     }
 
     /// <summary>Takes an object from its pool and puts it on the map, as the game does.</summary>

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal MonoBehaviour owner;
-        internal string methodName;
         internal object waitingFor;
         internal double resumeAt;
         internal int lastFrame;
@@ -529,7 +528,6 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Coroutine co = new Coroutine { owner = owner, lastFrame = frameCount };
-            co.methodName = routine.GetType().Name.TrimStart('<').Split('>')[0];
             co.stack.Push(routine);
             coroutines.Add(co);
             Step(co);

@@ -219,8 +219,6 @@ namespace UnityEngine
 
         public ParticleSystem() { startTime = float.NaN; }
 
-        public bool IsAlive() { return IsAlive(true); }
-
         public bool IsAlive(bool withChildren)
         {
             bool alive = gameObject.activeInHierarchy && (m_Loop || float.IsNaN(startTime) || Time.time < startTime + m_Duration);
