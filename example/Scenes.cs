@@ -562,9 +562,8 @@ public static class Scenes
     {
         GameObject go = Mesh(name, null);
         go.tag = "Bullet";
-        go.AddComponent<Bullet>();
+        Bullet b = go.AddComponent<Bullet>();
         Trigger<BoxCollider>(go).size = new Vector3(0.2f, 0.2f, 0.4f);
-        Bullet b = go.GetComponent<Bullet>();
         b.isPlayer = isPlayer;
         b.damage = damage;
         b.speed = speed;
@@ -577,9 +576,8 @@ public static class Scenes
     {
         GameObject go = Mesh(name, null);
         go.tag = "Missile";
-        go.AddComponent<Missile>();
+        Missile m = go.AddComponent<Missile>();
         Trigger<BoxCollider>(go).size = new Vector3(0.3f, 0.3f, 0.6f);
-        Missile m = go.GetComponent<Missile>();
         m.isPlayer = isPlayer;
         m.missileRenderer = go.GetComponent<MeshRenderer>();
         m.turnSpeed = 3f;
