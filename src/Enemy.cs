@@ -91,6 +91,9 @@ public class Enemy : Character
 		moveSpeed = initialMoveSpeed + (initialMoveSpeed * percent);
 
 		health = (int)((float)initialHealth + ((float)initialHealth * percent));
+		if (healthBar) {
+			healthBar.SetMaxHealth(health);
+		}
 	}
 
 	public void AdjustCheckPointsAfterRecenter(Vector3 offset) {

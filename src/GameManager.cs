@@ -246,16 +246,16 @@ public class GameManager : Singleton<GameManager>
         UIManager.Instance.HideAll();
         UIManager.Instance.ShowTutorial();
 
+        currentLevel = 0;
+        currentLevelNumKills = 0;
+        nextLevelNumKills = firstLevelNumKills;
+
         UIManager.Instance.cloudsCurtain.CloseWithAnimation(false);
         UIManager.Instance.cloudsCurtain.OpenWithAnimation(true);
 
         themeManager.NewTheme();
 
         SpawnPlayer();
-
-        currentLevel = 0;
-        currentLevelNumKills = 0;
-        nextLevelNumKills = firstLevelNumKills;
 
         MiscUtil.DestroyChildren(UIManager.Instance.levelStat.transform);
         for (int i = 0; i < nextLevelNumKills; i++)
@@ -378,6 +378,7 @@ public class GameManager : Singleton<GameManager>
     public void UnFreezeEnemies()
     {
         isFreezed = false;
+        CancelInvoke("UnFreezeEnemies");
         CancelInvoke("TickTock");
     }
 
@@ -414,6 +415,7 @@ public class GameManager : Singleton<GameManager>
         isRevived = true;
         isGameOver = false;
         UIManager.Instance.ShowStats();
+        UIManager.Instance.pauseButton.gameObject.SetActive(true);
         player.GetComponent<Player>().Revive();
     }
 

@@ -79,7 +79,7 @@ public class GameOver2PanelController : MonoBehaviour {
 		}
 		else {
 			string dailyRewardTimeLeft = Singleton<GameManager> .Instance.GetComponent<DailyRewardManager> ().DailyRewardTimeSpanLeft();
-			dailyRewardTimeLeftLabel.GetComponentInChildren<Text>().text = string.Format("Next Daily Reward in {0}", dailyRewardTimeLeft);
+			dailyRewardTimeLeftLabel.GetComponentInChildren<Text>(true).text = string.Format("Next Daily Reward in {0}", dailyRewardTimeLeft);
 			if (isDailyRewardAvailable) {
 				dailyRewardButton.SetActive (true);
 				if (!canWatchAd) {

@@ -52,10 +52,14 @@ public static class MiscUtil
         }
     }
 
-    // Whether an enabled renderer on the object or below lies inside the view of a camera that
-    // draws its layer.
+    // Whether an active object has an enabled renderer on it or below inside the view of a camera
+    // that draws its layer (a freed pool object is not drawn).
     public static bool IsWithinAnyCameraView(GameObject obj)
     {
+        if (!obj.activeInHierarchy)
+        {
+            return false;
+        }
         foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(false))
         {
             if (!renderer.enabled)

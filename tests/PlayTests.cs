@@ -355,8 +355,9 @@ public class PlayTests : GameTest
         StartPlaying();
         GameObject[] powerups = Game.woodBoxPrefab.GetComponent<PowerupBox>().powerupPrefabs;
 
-        // Bomb: visible enemies are destroyed and scored (all held still to count them).
+        // Bomb: visible enemies are destroyed and scored (all held still to count them), freed ones not.
         GameObject near = Spawn(Game.enemyPrefabs[1], Beside(3f));
+        Spawn(Game.enemyPrefabs[1], Beside(-3f)).GetComponent<PoolableObject>().RemoveFromPool();
         Run(Frame);
         Game.isPaused = true;
         int visible = Game.mapContainer.Cast<Transform>().Count(c => c.CompareTag("Enemy") && c.gameObject.activeSelf && MiscUtil.IsWithinAnyCameraView(c.gameObject));
@@ -376,6 +377,10 @@ public class PlayTests : GameTest
         Assert.True(Game.isFreezed);
         Assert.Equal(frozenAt, frozen.transform.position);
         Assert.Equal(shotAt, shot.transform.position);
+        // A second freeze lasts its whole time.
+        FlyThrough(powerups[1]);
+        Run(0.3f);
+        Assert.True(Game.isFreezed);
         Run(0.3f);
         Assert.False(Game.isFreezed);
         Assert.NotEqual(frozenAt, frozen.transform.position);
@@ -447,11 +452,15 @@ public class PlayTests : GameTest
         Assert.All(Game.spawnedEnemies, e => Assert.NotNull(e.GetComponent<PoolableObject>().GetPool()));
         Assert.Same(pool, enemy.GetComponent<PoolableObject>().GetPool());
 
-        enemy.transform.position = Game.boundary.transform.position + new Vector3(30f, 0f, 0f);
+        // Killed, it is freed with its bars dimmed, and comes back with them full.
+        enemy.GetComponent<Enemy>().TakeDamage(1000);
         Run(Steps);
         Assert.False(enemy.activeSelf);
         Assert.True(enemy != null);
-        Assert.Same(enemy, pool.Get());
+        Assert.Same(enemy, Spawn(prefab, Beside(3f)));
+        enemy.GetComponent<Enemy>().IncreaseStatsByPercentage(0f);
+        Run(Frame);
+        Assert.All(enemy.GetComponentsInChildren<MeshRenderer>(false).Where(r => r.name.StartsWith("Bar")), r => Assert.Equal(1f, r.material.color.a));
     }
 
     [Fact]

@@ -31,6 +31,7 @@ public class ScreenTests : GameTest
         Assert.True(Game.isRevived);
         Assert.False(Game.isGameOver);
         Assert.Equal(1, ThePlayer.health);
+        Assert.True(UI.pauseButton.gameObject.activeSelf);
     }
 
     [Fact]
@@ -120,6 +121,7 @@ public class ScreenTests : GameTest
         PlayerPrefs.SetInt(Constants.PrefKeyBestScore, 4);
         PlayerPrefs.Save();
         StartPlaying();
+        Game.currentLevel = 2;
         Die(4);
 
         Assert.True(IsOpen("GameOver2Panel"));
@@ -141,6 +143,7 @@ public class ScreenTests : GameTest
         Assert.True(IsOpen("TutorialPanel"));
         Assert.Equal(0, Game.score);
         Assert.False(Game.isGameOver);
+        Assert.Equal("Round: 1", UI.cloudsCurtain.levelText.GetComponent<TextMesh>().text);
         Assert.Equal(2, PlayerPrefs.GetInt(Constants.PrefKeyAllTimePlayCount));
     }
 
