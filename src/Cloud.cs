@@ -31,8 +31,6 @@ public class Cloud : MonoBehaviour
 			cloudPiece.GetComponent<MeshRenderer>().reflectionProbeUsage = UnityEngine.Rendering.ReflectionProbeUsage.Off;
 			cloudPiece.GetComponent<MeshRenderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 
-			cloudPieces.Add(cloudPiece);
-
 			cloudPiece.transform.SetParent(transform);
 			
 			cloudPiece.layer = LayerMask.NameToLayer("Characters");
@@ -55,6 +53,8 @@ public class Cloud : MonoBehaviour
 				pos = MiscUtil.RandomPointOnBoxPlanes(otherCloudPiece.transform.position, otherCloudPiece.transform.localScale);
 			}
 			cloudPiece.transform.position = pos;
+
+			cloudPieces.Add(cloudPiece);
 		}
 
 		cloudPieces.Clear();

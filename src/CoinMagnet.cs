@@ -9,8 +9,11 @@ public class CoinMagnet : MonoBehaviour
     {
         foreach (var coin in Singleton<GameManager>.Instance.spawnedCoins)
         {
-            coin.transform.position = Vector3.MoveTowards(
-                coin.transform.position, transform.position, Time.deltaTime * attractSpeed);
+            if (Vector3.Distance(coin.transform.position, transform.position) <= attractMaxDistance)
+            {
+                coin.transform.position = Vector3.MoveTowards(
+                    coin.transform.position, transform.position, Time.deltaTime * attractSpeed);
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /*
@@ -92,7 +93,7 @@ public class DailyRewardManager : MonoBehaviour
             PlayerPrefs.SetInt(Constants.PrefKeyLastDailyRewardDaysInARow, count);
 
             //daily reward date
-            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(currentDate));
+            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(currentDate, CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
     }
@@ -158,12 +159,12 @@ public class DailyRewardManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey(Constants.PrefKeyLastReceivedDailyRewardDate))
         {
-            date = Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastReceivedDailyRewardDate));
+            date = Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastReceivedDailyRewardDate), CultureInfo.InvariantCulture);
         }
         else
         {
             date = UnbiasedTime.Instance.Now();
-            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(date));
+            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(date, CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
 

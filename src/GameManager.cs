@@ -595,7 +595,7 @@ public class GameManager : Singleton<GameManager>
 
     public void Share(string shareText, string imagePath, string url, string subject = "")
     {
-        GetComponent<NativeShare>().Share(shareText, imagePath, url, string.Empty);
+        GetComponent<NativeShare>().Share(shareText, imagePath, url, subject);
     }
 
     public void OnConsumedCoin(Vector3 atPosition)
@@ -774,6 +774,11 @@ public class GameManager : Singleton<GameManager>
     void RequestAdmobInterstitial()
     {
         string interstitialId = "YOUR_ADMOB_INTERSTITIAL_AD_UNIT_ID";
+
+        if (this.admobInterstitial != null)
+        {
+            this.admobInterstitial.Destroy();
+        }
 
         // Initialize an InterstitialAd.
         this.admobInterstitial = new InterstitialAd(interstitialId);

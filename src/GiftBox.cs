@@ -61,14 +61,13 @@ public class GiftBox : MonoBehaviour
         if (!isOpened && isTouchedGround)
         {
             OpenGiftBox();
-            // The "ClickedButtonGiftBox" event calls OpenGiftBox directly, so this flag guards
-            // only the tap path.
-            isOpened = true;
         }
     }
 
     public void OpenGiftBox()
     {        
+        // Set on both the tap and the "ClickedButtonGiftBox" paths, so a tap can't open it again.
+        isOpened = true;
         // shake and and pop-up then destroy
         Sequence sequence = DOTween.Sequence();
         sequence.AppendCallback(() => EventManager.TriggerEvent("TouchedGiftBox"));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -54,7 +55,7 @@ public class GiftManager : MonoBehaviour
 			TimeSpan timeSpanLeft = nextFreeGiftDate.Subtract(now);
 			// Build the string from time span object
 			if (timeSpanLeft.Hours > 0)
-				timeString = string.Format("{0}h {1}m", timeSpanLeft.Hours, timeSpanLeft.Minutes + 1);
+				timeString = string.Format("{0}h {1}m", timeSpanLeft.Hours, timeSpanLeft.Minutes);
 			else
 				timeString = string.Format("{0}m", timeSpanLeft.Minutes);
 		}
@@ -85,7 +86,7 @@ public class GiftManager : MonoBehaviour
 			DateTime now = UnbiasedTime.Instance.Now();
 			// Set last received free gift date to player prefs (so that we can
 			// keep track on next free gift)
-			PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(now));
+			PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(now, CultureInfo.InvariantCulture));
 			PlayerPrefs.Save();
 		}
 	}
@@ -133,13 +134,13 @@ public class GiftManager : MonoBehaviour
 			DateTime now = UnbiasedTime.Instance.Now ();
 			// In case there is no last received free gift date, we store current date as
 			// last received free gift date
-			PlayerPrefs.SetString (Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString (now));
+			PlayerPrefs.SetString (Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString (now, CultureInfo.InvariantCulture));
 			PlayerPrefs.Save ();
 			// Return the current date
 			return now;
 		} else {
 			// Return the last received free gift date
-			return Convert.ToDateTime(PlayerPrefs.GetString (Constants.PrefKeyLastReceivedFreeGiftDate));
+			return Convert.ToDateTime(PlayerPrefs.GetString (Constants.PrefKeyLastReceivedFreeGiftDate), CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -113,7 +113,7 @@ public class MachineGun : MonoBehaviour
         if (machineGunParticle == null && isRapidFire)
         {
             machineGunParticle = Instantiate(Singleton<UIManager>.Instance.machineGunParticlePrefab, transform.position, transform.rotation);
-            machineGunParticle.transform.parent = transform.parent;
+            machineGunParticle.transform.parent = transform;
             ParticleSystem pSys = machineGunParticle.GetComponent<ParticleSystem>();            
             ParticleSystem.MainModule pSysMain = pSys.main;
             pSysMain.loop = isRapidFire;          

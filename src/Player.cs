@@ -196,6 +196,8 @@ public class Player : Character
     {
         state = State.ALIVE;
         CancelInvoke("Blink");
+        isVisible = true;
+        MiscUtil.SetChildrenVisibility(gameObject, isVisible);
     }
 
     void Blink()

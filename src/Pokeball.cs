@@ -44,6 +44,11 @@ public class Pokeball : MonoBehaviour
 
     public void OpenPokeball()
     {
+        if (isOpened)
+        {
+            return;
+        }
+        isOpened = true;
         DOTween.KillAll();
         var openSeq = DOTween.Sequence();
         openSeq.AppendCallback(() => {

@@ -296,10 +296,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
             #region ANALYTICS
             //Analyitcs
-            Analytics.Transaction(kProductIDBuyCoins, 1.99m, "USD", null, null);
             Product p = m_StoreController.products.WithID(args.purchasedProduct.definition.id);
             string currency = p.metadata.isoCurrencyCode;
             int revenue = Decimal.ToInt32(p.metadata.localizedPrice * 100);
+            Analytics.Transaction(kProductIDBuyCoins, p.metadata.localizedPrice, currency, null, null);
             #endregion
         }
         else if (String.Equals(args.purchasedProduct.definition.id, kProductIDRemoveAds, StringComparison.Ordinal))
@@ -317,10 +317,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
             #region ANALYTICS
             //Analyitcs
-            Analytics.Transaction(kProductIDRemoveAds, 0.99m, "USD", null, null);
             Product p = m_StoreController.products.WithID(args.purchasedProduct.definition.id);
             string currency = p.metadata.isoCurrencyCode;
             int revenue = Decimal.ToInt32(p.metadata.localizedPrice * 100);
+            Analytics.Transaction(kProductIDRemoveAds, p.metadata.localizedPrice, currency, null, null);
             #endregion
 
         }
@@ -345,10 +345,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
 
 
             //Analyitcs
-            Analytics.Transaction(args.purchasedProduct.definition.id, 0.99m, "USD", null, null);
             Product p = m_StoreController.products.WithID(args.purchasedProduct.definition.id);
             string currency = p.metadata.isoCurrencyCode;
             int revenue = Decimal.ToInt32(p.metadata.localizedPrice * 100);
+            Analytics.Transaction(args.purchasedProduct.definition.id, p.metadata.localizedPrice, currency, null, null);
 
         }
         else

@@ -74,14 +74,17 @@ public class PlayTests : GameTest
         Do("press GameManager PauseGame");
         Vector3 drift = Game.player.transform.position;
 
-        // Just inside the threshold nothing moves.
+        // Just inside the threshold nothing moves (coins and score texts, which go on by themselves while
+        // paused, are left out).
+        List<Transform> children = Game.mapContainer.Cast<Transform>().ToList();
+        List<Vector3> before = children.Select(c => c.position).ToList();
         Game.overFloatingThreshold = drift.sqrMagnitude + 0.01f;
         Run(Frame);
         Assert.Equal(drift, Game.player.transform.position);
+        children = children.Where((c, i) => c.position == before[i]).ToList();
+        before = children.Select(c => c.position).ToList();
 
         Game.overFloatingThreshold = drift.sqrMagnitude - 0.01f;
-        List<Transform> children = Game.mapContainer.Cast<Transform>().ToList();
-        List<Vector3> before = children.Select(c => c.position).ToList();
         Enemy enemy = Game.spawnedEnemies[0].GetComponent<Enemy>();
         Vector3 checkpoint = CheckPoints(enemy).Last();
         Run(Frame);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -24,9 +25,14 @@ public class RewardTests : GameTest
         Do("tap GiftBox(Clone)"); // not landed yet: nothing happens
         Run(6f);
         Assert.True(IsOpen("FreeGiftPanel"));
+        int touches = 0;
+        EventManager.StartListening("TouchedGiftBox", () => touches++);
 
-        Do("tap GiftBox(Clone)");
+        Do("press FreeGiftPanel OnButtonOpenGiftBox");
+        Run(0.5f);
+        Do("tap GiftBox(Clone)"); // already opening: it doesn't open again
         Run(5f);
+        Assert.Equal(1, touches);
         Assert.True(Find("GiftBox(Clone)") == null);
         Assert.Equal(coins + 100, Game.numCoins);
         Assert.Equal(coins + 100, PlayerPrefs.GetInt(Constants.PrefKeyNumCoins));
@@ -37,6 +43,14 @@ public class RewardTests : GameTest
         Do("press FreeGiftPanel OnButtonClose");
         Assert.False(IsOpen("FreeGiftPanel"));
         Assert.True(IsOpen("GameOver2Panel"));
+
+        // The next gift, opened by a tap.
+        SetFreeGift(1, TimeSpan.FromMinutes(11));
+        Do("press GameOver2Panel OnButtonGift");
+        Run(7f);
+        Do("tap GiftBox(Clone)");
+        Run(5f);
+        Assert.Equal(coins + 150, Game.numCoins);
     }
 
     [Fact]
@@ -55,16 +69,16 @@ public class RewardTests : GameTest
         gifts.RequestFreeGift();
         Assert.Equal(new[] { 60 }, requested);
 
-        // Consuming moves on to the fourth span, 60 minutes.
-        gifts.ConsumeFreeGift();
+        // Consuming moves on to the fourth span, 60 minutes; the date reads the same in another culture.
+        InCulture("en-US", gifts.ConsumeFreeGift);
         Assert.Equal(3, PlayerPrefs.GetInt(Constants.PrefKeyLastFreeGiftSpanIndex));
-        Assert.False(gifts.IsFreeGiftAvailable());
+        InCulture("de-DE", () => Assert.False(gifts.IsFreeGiftAvailable()));
 
         // Beyond the lists: 6 hours apart and a random value rounded to 5.
         SetFreeGift(5, TimeSpan.FromMinutes(359));
         Assert.False(gifts.IsFreeGiftAvailable());
         SetFreeGift(5, new TimeSpan(1, 30, 30));
-        Assert.Equal("4h 30m", gifts.FreeGiftTimeSpanLeft());
+        Assert.Equal("4h 29m", gifts.FreeGiftTimeSpanLeft());
         SetFreeGift(5, TimeSpan.FromMinutes(361));
         requested.Clear();
         for (int i = 0; i < 6; i++)
@@ -76,7 +90,7 @@ public class RewardTests : GameTest
     static void SetFreeGift(int spanIndex, TimeSpan ago)
     {
         PlayerPrefs.SetInt(Constants.PrefKeyLastFreeGiftSpanIndex, spanIndex);
-        PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(DateTime.Now - ago));
+        PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(DateTime.Now - ago, CultureInfo.InvariantCulture));
     }
 
     // Daily reward
@@ -154,12 +168,12 @@ public class RewardTests : GameTest
         Assert.True(daily.IsDailyRewardAvailable());
         Assert.Equal(2, daily.CurrentDaysInARow());
 
-        // The next day: one more in a row, saved on consuming, then not available.
+        // The next day: one more in a row, saved on consuming, then not available, in any culture.
         SetDailyReward(TimeSpan.FromHours(25));
         Assert.Equal(4, daily.CurrentDaysInARow());
-        daily.ConsumeDailyReward();
+        InCulture("en-US", daily.ConsumeDailyReward);
         Assert.Equal(4, Streak);
-        Assert.False(daily.IsDailyRewardAvailable());
+        InCulture("de-DE", () => Assert.False(daily.IsDailyRewardAvailable()));
 
         // None below two days, then the list, the bonus (-1) on multiples of 6 beyond it, else the default.
         daily.defaultReward = 40;
@@ -169,9 +183,23 @@ public class RewardTests : GameTest
 
     static int Streak => PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow);
 
+    static void InCulture(string name, Action action)
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(name);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     static void SetDailyReward(TimeSpan ago)
     {
-        PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(DateTime.Now - ago));
+        PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(DateTime.Now - ago, CultureInfo.InvariantCulture));
     }
 
     static string RowText(GameObject row, string child) => row.transform.Find(child).GetComponent<Text>().text;
@@ -308,6 +336,7 @@ public class RewardTests : GameTest
         foreach (GameObject cloud in Engine.ActiveObjects("Cloud(Clone)"))
         {
             Assert.InRange(cloud.transform.childCount, 3, 5);
+            Assert.Equal(cloud.transform.position, cloud.transform.GetChild(0).position);
             Assert.All(cloud.GetComponentsInChildren<MeshRenderer>(false), piece => Assert.InRange(piece.material.color.a, 0.25f, 0.4f));
             Assert.Empty(cloud.GetComponentsInChildren<Collider>(false));
         }

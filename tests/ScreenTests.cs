@@ -170,7 +170,10 @@ public class ScreenTests : GameTest
     {
         StartPlaying();
         Run(0.5f);
+        Assert.Single(Engine.ActiveObjects("MachineGunParticle(Clone)"));
         Do("press GameManager PauseGame");
+        Run(0.1f);
+        Assert.Empty(ThePlayer.GetComponentsInChildren<ParticleSystem>(true)); // the rapid-fire particle goes
 
         Assert.True(Game.isPaused);
         Assert.True(IsOpen("PausePanel"));
@@ -303,6 +306,8 @@ public class ScreenTests : GameTest
 
         Game.numCoins = 250;
         Do("press WinPrizePanel OnButtonOpenPrize");
+        Run(0.1f);
+        Do("tap Pokeball"); // already opening: it doesn't open again
         Run(0.1f);
         Assert.Equal(150, Game.numCoins);
         Assert.Equal(150, PlayerPrefs.GetInt(Constants.PrefKeyNumCoins));
