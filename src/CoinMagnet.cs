@@ -7,7 +7,7 @@ public class CoinMagnet : MonoBehaviour
 
     void Update()
     {
-        foreach (var coin in Singleton<GameManager>.Instance.spawnedCoins)
+        foreach (var coin in GameManager.Instance.spawnedCoins)
         {
             if (Vector3.Distance(coin.transform.position, transform.position) <= attractMaxDistance)
             {

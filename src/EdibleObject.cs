@@ -6,7 +6,7 @@ public class EdibleObject : MonoBehaviour
     {
         if (other.tag == "Player")
         {
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.powerUpSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.powerUpSound);
             Destroy(gameObject);
         }
     }

@@ -285,10 +285,10 @@ public class GameManager : Singleton<GameManager>
 
             // take screenshot
             Player p = player.GetComponent<Player>();
-            Singleton<GameManager>.Instance.GetComponent<TakeScreenshot>().TakeCharacterScreenshot(p.playerName);
+            GetComponent<TakeScreenshot>().TakeCharacterScreenshot(p.playerName);
 
             // share
-            string screenshotPath = Singleton<GameManager>.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath;
+            string screenshotPath = GetComponent<TakeScreenshot>().savedScreenshotPath;
             string shareText = string.Format("{0} in #WingyShooters!", p.playerName);
             string shareUrl = "http://www.studio.example";
             GetComponent<NativeShare>().Share(shareText, screenshotPath, shareUrl, string.Empty);
@@ -515,7 +515,7 @@ public class GameManager : Singleton<GameManager>
         sequence.AppendCallback(()=> {
             UIManager.Instance.HideAll();
             UIManager.Instance.ShowGameOver2();
-            Singleton<GCManager>.Instance.ReportScore(Singleton<GameManager>.Instance.score);
+            GCManager.Instance.ReportScore(score);
             isGameOver = true;
         });
     }

@@ -27,22 +27,22 @@ public class GameOver2PanelController : MonoBehaviour {
 	public Transform bottomButtonsGroup;
 
 	void Start () {
-		Singleton<UIManager>.Instance.ShowCoinStat ();
+		UIManager.Instance.ShowCoinStat ();
 
-		scoreText.text = "Score: " + Singleton<GameManager>.Instance.score;
+		scoreText.text = "Score: " + GameManager.Instance.score;
 
 		ShowMiddleButtons ();
 
 		int prefsBestScore = PlayerPrefs.GetInt (Constants.PrefKeyBestScore, 0);
-		if (Singleton<GameManager>.Instance.score > prefsBestScore) {
-			Singleton<GameManager>.Instance.bestScore = Singleton<GameManager>.Instance.score;
-			bestScoreText.text = "New High Score: " + Singleton<GameManager>.Instance.bestScore;
+		if (GameManager.Instance.score > prefsBestScore) {
+			GameManager.Instance.bestScore = GameManager.Instance.score;
+			bestScoreText.text = "New High Score: " + GameManager.Instance.bestScore;
 			bestScoreText.color = Color.yellow;
-			Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.highscoreApplauseSound);
-			Singleton<UIManager>.Instance.UpdateBestScore ();
+			SoundManager.Instance.PlaySfx (SoundManager.Instance.highscoreApplauseSound);
+			UIManager.Instance.UpdateBestScore ();
 		}
 		else {
-			bestScoreText.text = "Best: " + Singleton<GameManager>.Instance.bestScore;
+			bestScoreText.text = "Best: " + GameManager.Instance.bestScore;
 			bestScoreText.color = Color.white;
 		}
 
@@ -61,14 +61,14 @@ public class GameOver2PanelController : MonoBehaviour {
 		bool isShownDailyRewardTimeLeft = PlayerPrefs.GetInt (Constants.PrefKeyIsShownDailyRewardTimeLeft, 1) == 1 ? true : false;
 		bool isShownFreeGiftTimeLeft = PlayerPrefs.GetInt (Constants.PrefKeyIsShownFreeGiftTimeLeft, 0) == 1 ? true : false;
 		int prefsBestScore = PlayerPrefs.GetInt (Constants.PrefKeyBestScore, 0);
-		bool isHighScore = Singleton<GameManager> .Instance.score > prefsBestScore ? true : false;
-		bool isDailyRewardAvailable = Singleton<GameManager> .Instance.GetComponent<DailyRewardManager> ().IsDailyRewardAvailable ();
-		bool canWinPrize = Singleton<GameManager> .Instance.numCoins >= Singleton<GameManager> .Instance.numCoinsToWinPrize ? true : false;
-		bool canFreeGift = Singleton<GameManager> .Instance.GetComponent<GiftManager> ().IsFreeGiftAvailable ();
+		bool isHighScore = GameManager.Instance.score > prefsBestScore ? true : false;
+		bool isDailyRewardAvailable = GameManager.Instance.GetComponent<DailyRewardManager> ().IsDailyRewardAvailable ();
+		bool canWinPrize = GameManager.Instance.numCoins >= GameManager.Instance.numCoinsToWinPrize ? true : false;
+		bool canFreeGift = GameManager.Instance.GetComponent<GiftManager> ().IsFreeGiftAvailable ();
 		bool canWatchAd = false;
 		canWatchAd = Advertisement.IsReady ("video");
 
-		bool shouldAskForRating = Singleton<GameManager> .Instance.allTimeReplayCount > 10 && (isHighScore || Singleton<GameManager> .Instance.score > 300);
+		bool shouldAskForRating = GameManager.Instance.allTimeReplayCount > 10 && (isHighScore || GameManager.Instance.score > 300);
 
 		Sequence mySequence = DOTween.Sequence();
 		mySequence.AppendInterval (0.75f);
@@ -78,7 +78,7 @@ public class GameOver2PanelController : MonoBehaviour {
 			rateButton.GetComponent<BlinkingButton>().StartBlinking ();
 		}
 		else {
-			string dailyRewardTimeLeft = Singleton<GameManager> .Instance.GetComponent<DailyRewardManager> ().DailyRewardTimeSpanLeft();
+			string dailyRewardTimeLeft = GameManager.Instance.GetComponent<DailyRewardManager> ().DailyRewardTimeSpanLeft();
 			dailyRewardTimeLeftLabel.GetComponentInChildren<Text>(true).text = string.Format("Next Daily Reward in {0}", dailyRewardTimeLeft);
 			if (isDailyRewardAvailable) {
 				dailyRewardButton.SetActive (true);
@@ -87,7 +87,7 @@ public class GameOver2PanelController : MonoBehaviour {
 				}
 				mySequence.Append (dailyRewardButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
-					Singleton<SoundManager>.Instance.PlaySfx (Singleton<SoundManager>.Instance.popSound);}
+					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
 				PlayerPrefs.SetInt (Constants.PrefKeyIsShownDailyRewardTimeLeft, 0);
 				PlayerPrefs.Save ();
@@ -99,7 +99,7 @@ public class GameOver2PanelController : MonoBehaviour {
 				}
 				mySequence.Append (winPrizeButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
-					Singleton<SoundManager>.Instance.PlaySfx (Singleton<SoundManager>.Instance.popSound);}
+					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
 			}
 			else if (!isShownDailyRewardTimeLeft) {
@@ -116,7 +116,7 @@ public class GameOver2PanelController : MonoBehaviour {
 				watchAdButton.GetComponent<BlinkingButton>().StartBlinking ();
 				mySequence.Append (watchAdButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
-					Singleton<SoundManager>.Instance.PlaySfx (Singleton<SoundManager>.Instance.popSound);}
+					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
 			}
 
@@ -127,14 +127,14 @@ public class GameOver2PanelController : MonoBehaviour {
 				}
 				mySequence.Append (freeGiftButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
-					Singleton<SoundManager>.Instance.PlaySfx (Singleton<SoundManager>.Instance.popSound);}
+					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
 				PlayerPrefs.SetInt (Constants.PrefKeyIsShownFreeGiftTimeLeft, 0);
 				PlayerPrefs.Save ();
 			}
 			else if (!isShownFreeGiftTimeLeft || Random.value < 0.5) {
 				freeGiftTimeLeftLabel.SetActive (true);
-				string freeGiftTimeLeft = Singleton<GameManager> .Instance.GetComponent<GiftManager> ().FreeGiftTimeSpanLeft();
+				string freeGiftTimeLeft = GameManager.Instance.GetComponent<GiftManager> ().FreeGiftTimeSpanLeft();
 				freeGiftTimeLeftLabel.GetComponentInChildren<Text>().text = string.Format("Next Free Gift in {0}", freeGiftTimeLeft);
 				PlayerPrefs.SetInt (Constants.PrefKeyIsShownFreeGiftTimeLeft, 1);
 				PlayerPrefs.Save ();
@@ -145,11 +145,11 @@ public class GameOver2PanelController : MonoBehaviour {
 	private void ShowBottomButtons() {
 		float i = 0.25f;
 		bottomButtonsGroup.DOLocalMoveY (-320, i).SetEase (Ease.InExpo).From ().OnComplete (() => {
-			Singleton<SoundManager>.Instance.PlaySfx (Singleton<SoundManager>.Instance.buttonMoveSound);
+			SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonMoveSound);
 		});
 
-		if (File.Exists (Singleton<GameManager> .Instance.GetComponent<TakeScreenshot> ().savedScreenshotPath)) {
-			Texture2D polaroidTexture = MiscUtil.LoadPNG (Singleton<GameManager> .Instance.GetComponent<TakeScreenshot> ().savedScreenshotPath);
+		if (File.Exists (GameManager.Instance.GetComponent<TakeScreenshot> ().savedScreenshotPath)) {
+			Texture2D polaroidTexture = MiscUtil.LoadPNG (GameManager.Instance.GetComponent<TakeScreenshot> ().savedScreenshotPath);
 			polaroidImage.texture = polaroidTexture;
 
 			Sequence mySequence = DOTween.Sequence ();
@@ -166,52 +166,52 @@ public class GameOver2PanelController : MonoBehaviour {
 	}
 		
 	public void OnButtonDailyReward() {
-		Singleton<UIManager> .Instance.HideAll ();
-		Singleton<UIManager> .Instance.ShowDailyReward ();
+		UIManager.Instance.HideAll ();
+		UIManager.Instance.ShowDailyReward ();
 	}
 		
 	public void OnButtonWinPrize() {
-		Singleton<UIManager> .Instance.ShowWinPrize ();
+		UIManager.Instance.ShowWinPrize ();
 	}
 		
 	public void OnButtonGift() {
-		Singleton<GameManager>.Instance.GetComponent<GiftManager> ().RequestFreeGift ();
+		GameManager.Instance.GetComponent<GiftManager> ().RequestFreeGift ();
 	}
 
 	public void OnButtonWatchAd() {
 		watchAdButton.SetActive (false);
-		Singleton<GameManager>.Instance.ShowRewardedAd ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GameManager.Instance.ShowRewardedAd ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 		
 	public void OnButtonOptions() {
-		Singleton<UIManager> .Instance.ShowOptions ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.ShowOptions ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonShare() {
-		string savedScreenshotPath = Singleton<GameManager> .Instance.GetComponent<TakeScreenshot>().savedScreenshotPath;
-		string message = string.Format ("Scored {0} in #WingyShooters! My best is {1}!", Singleton<GameManager> .Instance.score, Singleton<GameManager> .Instance.bestScore);
+		string savedScreenshotPath = GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath;
+		string message = string.Format ("Scored {0} in #WingyShooters! My best is {1}!", GameManager.Instance.score, GameManager.Instance.bestScore);
 		string url = "http://www.studio.example";
-		Singleton<GameManager> .Instance.Share (message, savedScreenshotPath, url, string.Empty);
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GameManager.Instance.Share (message, savedScreenshotPath, url, string.Empty);
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonReplay() {
-		if (Singleton<GameManager> .Instance.score > 300 &&
+		if (GameManager.Instance.score > 300 &&
 			PlayerPrefs.GetInt (Constants.PrefKeyIsRatedGame, 0) == 0) {
-			Singleton<GameManager> .Instance.shouldAskForRating = true;
+			GameManager.Instance.shouldAskForRating = true;
 		}
-		Singleton<UIManager> .Instance.ShowLoading ();
+		UIManager.Instance.ShowLoading ();
 	}
 		
 	public void OnButtonRate() {
-		Singleton<GameManager> .Instance.RateGame ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GameManager.Instance.RateGame ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 		
 	public void OnButtonLeaderboard() {
-		Singleton<Prime31.GCManager> .Instance.ShowLeaderBoard ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GCManager.Instance.ShowLeaderBoard ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 }

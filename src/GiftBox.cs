@@ -43,14 +43,14 @@ public class GiftBox : MonoBehaviour
         if (!isTouchedGround)
         {
             // bounce the gift box
-            Singleton<UIManager>.Instance.ShowFreeGift();
+            UIManager.Instance.ShowFreeGift();
             Sequence sequence = DOTween.Sequence();
             // Loops without end: each cycle waits 3 s, hops 1 unit in place over 0.2 s and plays
             // the jump sound.
             sequence.SetLoops(-1);
             sequence.AppendInterval(3); // wait for showing Congratulation UI
             sequence.Append(transform.DOLocalJump(transform.localPosition, 1f, 1, 0.2f));
-            sequence.AppendCallback(() => Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.jumpSound));
+            sequence.AppendCallback(() => SoundManager.Instance.PlaySfx(SoundManager.Instance.jumpSound));
 
             isTouchedGround = true;
         }
@@ -71,11 +71,11 @@ public class GiftBox : MonoBehaviour
         // shake and and pop-up then destroy
         Sequence sequence = DOTween.Sequence();
         sequence.AppendCallback(() => EventManager.TriggerEvent("TouchedGiftBox"));
-        sequence.AppendCallback(() => Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.shakeSound));
+        sequence.AppendCallback(() => SoundManager.Instance.PlaySfx(SoundManager.Instance.shakeSound));
         sequence.Append(transform.DOShakeRotation(2.0f, 20.0f, 60, 10));
         sequence.Append(transform.DOPunchScale(new Vector3(3, 3, 3), 0.1f, 20));
         sequence.AppendCallback(() => {
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.fireworksSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.fireworksSound);
             EventManager.TriggerEvent("OpenedGiftBox", numRewardedCoins);
         });
 

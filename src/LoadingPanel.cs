@@ -8,8 +8,8 @@ public class LoadingPanel : MonoBehaviour {
 	private CloudsCurtain cloudsCurtain;
 
 	void Start () {
-		Singleton<GameManager>.Instance.HideAdmobBannerAd ();
-		Singleton<UIManager>.Instance.HideAll ();
+		GameManager.Instance.HideAdmobBannerAd ();
+		UIManager.Instance.HideAll ();
 		AnimateLogo ();
 	}
 
@@ -19,18 +19,18 @@ public class LoadingPanel : MonoBehaviour {
 		float logoRunDuration = 1f;
 		logoSequence.AppendCallback (() => {
 			logo.DOLocalMoveX (0, logoRunDuration).SetEase (Ease.InBack);
-			Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonMoveSound);
+			SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonMoveSound);
 		});
 		logoSequence.AppendInterval (logoRunDuration);
 		float delay = 1f;
 		logoSequence.AppendInterval (delay);
 		logoSequence.AppendCallback (() => {
 			logo.DOLocalMoveX (-1000, logoRunDuration).SetEase (Ease.OutBack);
-			Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonMoveSound);
+			SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonMoveSound);
 		});
 		logoSequence.AppendInterval (logoRunDuration);
 		logoSequence.AppendCallback (() => {
-			Singleton<GameManager>.Instance.NewGame();
+			GameManager.Instance.NewGame();
 		});
 		float fadeDuration = 1f;
 		logoSequence.AppendCallback (() => {
@@ -38,12 +38,12 @@ public class LoadingPanel : MonoBehaviour {
 		});
 		logoSequence.AppendInterval (fadeDuration);
 		logoSequence.OnComplete (() => {
-			if (Singleton<GameManager>.Instance.allTimeReplayCount > 1 &&
-				Singleton<GameManager>.Instance.sessionReplayCount > 1 &&
-				Singleton<GameManager>.Instance.sessionReplayCount % Singleton<GameManager>.Instance.numGameOverToShowInterstitialAd == 0) {
-				Singleton<GameManager>.Instance.ShowInterstitialAd();
+			if (GameManager.Instance.allTimeReplayCount > 1 &&
+				GameManager.Instance.sessionReplayCount > 1 &&
+				GameManager.Instance.sessionReplayCount % GameManager.Instance.numGameOverToShowInterstitialAd == 0) {
+				GameManager.Instance.ShowInterstitialAd();
 			}
-			Singleton<UIManager>.Instance.CloseLoading ();
+			UIManager.Instance.CloseLoading ();
 		});
 	}
 }

@@ -41,11 +41,11 @@ public class MachineGun : MonoBehaviour
 
             if (isRapidFire)
             {
-                machineGunAudioSource.clip = Singleton<SoundManager>.Instance.machineGunLoopSound;
+                machineGunAudioSource.clip = SoundManager.Instance.machineGunLoopSound;
             }
             else
             {
-                machineGunAudioSource.clip = Singleton<SoundManager>.Instance.machineGunSound;
+                machineGunAudioSource.clip = SoundManager.Instance.machineGunSound;
             }
 
             machineGunAudioSource.loop = isRapidFire;
@@ -56,8 +56,8 @@ public class MachineGun : MonoBehaviour
     {
         // Freeze halts only enemy guns, while pause and game over halt all guns; the stop runs on
         // every fixed step while halted.
-        if (Singleton<GameManager>.Instance.isPaused || Singleton<GameManager>.Instance.isGameOver || 
-            (Singleton<GameManager>.Instance.isFreezed && !isPlayer))
+        if (GameManager.Instance.isPaused || GameManager.Instance.isGameOver || 
+            (GameManager.Instance.isFreezed && !isPlayer))
         {
             StopGunEffect();
             return;
@@ -92,11 +92,11 @@ public class MachineGun : MonoBehaviour
         var bulletSpeedMultiplier = 0.025f;
         // Speed and damage both grow by 2.5% per level; at level 4, speed 10 becomes 11 and damage
         // 20 becomes 20 + (int)2.0 = 22, with the damage fraction truncated.
-        var actualBulletSpeed = bulletSpeed + bulletSpeed * Singleton<GameManager>.Instance.currentLevel * bulletSpeedMultiplier;
-        var actualBulletDmg = bulletDamage + (int)(bulletDamage * Singleton<GameManager>.Instance.currentLevel * bulletSpeedMultiplier);
+        var actualBulletSpeed = bulletSpeed + bulletSpeed * GameManager.Instance.currentLevel * bulletSpeedMultiplier;
+        var actualBulletDmg = bulletDamage + (int)(bulletDamage * GameManager.Instance.currentLevel * bulletSpeedMultiplier);
 
         GameObject newBullet = PoolManager.GetPool(bulletPrefab).Get(transform.position, transform.rotation);
-        newBullet.transform.parent = Singleton<GameManager>.Instance.mapContainer;
+        newBullet.transform.parent = GameManager.Instance.mapContainer;
         newBullet.GetComponent<Bullet>().speed = actualBulletSpeed;
         newBullet.GetComponent<Bullet>().damage = actualBulletDmg;
 
@@ -112,7 +112,7 @@ public class MachineGun : MonoBehaviour
         // create one.
         if (machineGunParticle == null && isRapidFire)
         {
-            machineGunParticle = Instantiate(Singleton<UIManager>.Instance.machineGunParticlePrefab, transform.position, transform.rotation);
+            machineGunParticle = Instantiate(UIManager.Instance.machineGunParticlePrefab, transform.position, transform.rotation);
             machineGunParticle.transform.parent = transform;
             ParticleSystem pSys = machineGunParticle.GetComponent<ParticleSystem>();            
             ParticleSystem.MainModule pSysMain = pSys.main;

@@ -34,8 +34,8 @@ public class Missile : MonoBehaviour
 	
 	void FixedUpdate ()
     {
-        if (Singleton<GameManager>.Instance.isPaused ||
-            (Singleton<GameManager>.Instance.isFreezed && !isPlayer))
+        if (GameManager.Instance.isPaused ||
+            (GameManager.Instance.isFreezed && !isPlayer))
         {
             return;
         }
@@ -93,11 +93,11 @@ public class Missile : MonoBehaviour
         {
             if (isPlayer)
             {
-                Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.explosionSound);
+                SoundManager.Instance.PlaySfx(SoundManager.Instance.explosionSound);
             }
             GameObject explosionParticle = Instantiate(explosionPrefab, transform.position, transform.rotation);
-            explosionParticle.transform.parent = Singleton<GameManager>.Instance.mapContainer;
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.explosionSound);
+            explosionParticle.transform.parent = GameManager.Instance.mapContainer;
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.explosionSound);
         }
 
         GetComponent<PoolableObject>().RemoveFromPool();

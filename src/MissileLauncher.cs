@@ -27,9 +27,9 @@ public class MissileLauncher : MonoBehaviour
 
     void FixedUpdate ()
     {
-        if (Singleton<GameManager>.Instance.isPaused || 
-            Singleton<GameManager>.Instance.isGameOver ||
-            (Singleton<GameManager>.Instance.isFreezed && !isPlayer))
+        if (GameManager.Instance.isPaused || 
+            GameManager.Instance.isGameOver ||
+            (GameManager.Instance.isFreezed && !isPlayer))
         {
             return;
         }
@@ -68,23 +68,23 @@ public class MissileLauncher : MonoBehaviour
         var missileSpeedMultiplier = 0.025f;
         // Values grow by 2.5% per level; at level 10, damage 40 becomes 40 + (int)10 = 50 and
         // speed 8 becomes 10.
-        var actualMissileSpeed = missileSpeed + missileSpeed * Singleton<GameManager>.Instance.currentLevel * missileSpeedMultiplier;
-        var actualMissileDmg = missileDamage + (int)(missileDamage * Singleton<GameManager>.Instance.currentLevel * missileSpeedMultiplier);
+        var actualMissileSpeed = missileSpeed + missileSpeed * GameManager.Instance.currentLevel * missileSpeedMultiplier;
+        var actualMissileDmg = missileDamage + (int)(missileDamage * GameManager.Instance.currentLevel * missileSpeedMultiplier);
 
         GameObject newMissile = PoolManager.GetPool(missilePrefab).Get(transform.position, transform.rotation);
-        newMissile.transform.parent = Singleton<GameManager>.Instance.mapContainer;
+        newMissile.transform.parent = GameManager.Instance.mapContainer;
         newMissile.GetComponent<Missile>().damage = actualMissileDmg;
         if (isPlayer)
         {
             newMissile.GetComponent<Missile>().moveSpeed = actualMissileSpeed;
             // With no enemies spawned, this target is null and the missile flies straight ahead.
             newMissile.GetComponent<Missile>().SetTarget(FindClosestEnemyTarget());
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.missileLaunchSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.missileLaunchSound);
         }
         else
         {
             // always slighty faster than player
-            var player = Singleton<GameManager>.Instance.player.GetComponent<Player>();
+            var player = GameManager.Instance.player.GetComponent<Player>();
             newMissile.GetComponent<Missile>().moveSpeed = player.moveSpeed + 0.2f;
             newMissile.GetComponent<Missile>().SetTarget(player.transform);
         }
@@ -92,21 +92,21 @@ public class MissileLauncher : MonoBehaviour
 
     private Transform FindClosestEnemyTarget()
     {
-        Transform playerTrans = Singleton<GameManager>.Instance.player.transform;
-        int numEnemy = Singleton<GameManager>.Instance.spawnedEnemies.Count;
+        Transform playerTrans = GameManager.Instance.player.transform;
+        int numEnemy = GameManager.Instance.spawnedEnemies.Count;
 
-        Transform closestTarget = numEnemy > 0 ? Singleton<GameManager>.Instance.spawnedEnemies[0].transform : null;
+        Transform closestTarget = numEnemy > 0 ? GameManager.Instance.spawnedEnemies[0].transform : null;
         // Distances are measured from the player, not the launcher, and compared squared, which
         // keeps the order without a square root; on a tie the earlier enemy wins.
         float closestDistSqr = closestTarget != null ? (playerTrans.position - closestTarget.position).sqrMagnitude : 0;
 
         for (int i = 1; i < numEnemy; i++)
         {
-            float distSqr = (playerTrans.position - Singleton<GameManager>.Instance.spawnedEnemies[i].transform.position).sqrMagnitude;
+            float distSqr = (playerTrans.position - GameManager.Instance.spawnedEnemies[i].transform.position).sqrMagnitude;
 
             if (distSqr < closestDistSqr)
             {
-                closestTarget = Singleton<GameManager>.Instance.spawnedEnemies[i].transform;
+                closestTarget = GameManager.Instance.spawnedEnemies[i].transform;
                 closestDistSqr = distSqr;
             }
         }

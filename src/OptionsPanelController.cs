@@ -13,25 +13,25 @@ public class OptionsPanelController : MonoBehaviour {
 		musicToggle.isOn = PlayerPrefs.GetInt(Constants.PrefKeyMusic, 1) == 1 ? true : false;
 		remindersToggle.isOn = PlayerPrefs.GetInt(Constants.PrefKeyNotifications, 0) == 1 ? true : false;
 
-		Singleton<GameManager>.Instance.HideAdmobBannerAd ();
+		GameManager.Instance.HideAdmobBannerAd ();
 	}
 
 	public void OnButtonCloseOptions() {
 		PlayerPrefs.Save ();
-		Singleton<UIManager> .Instance.CloseOptions ();
-		Singleton<GameManager>.Instance.ShowAdmobBannerAd ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.CloseOptions ();
+		GameManager.Instance.ShowAdmobBannerAd ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnToggleOptionMusic() {
 		PlayerPrefs.SetInt(Constants.PrefKeyMusic, musicToggle.isOn ? 1: 0);
 		if (false == musicToggle.isOn) {
-			Singleton<SoundManager> .Instance.StopBackgroundMusic ();
+			SoundManager.Instance.StopBackgroundMusic ();
 		}
 		else {
-			Singleton<SoundManager> .Instance.ResumeBackgroundMusic ();
+			SoundManager.Instance.ResumeBackgroundMusic ();
 		}
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnToggleNotifications() {
@@ -39,18 +39,18 @@ public class OptionsPanelController : MonoBehaviour {
 	}
 
 	public void OnButtonRate() {
-		Singleton<GameManager> .Instance.RateGame ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GameManager.Instance.RateGame ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonCredits() {
-		Singleton<UIManager> .Instance.ShowCredits ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.ShowCredits ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonRestorePurchases() {
-		Singleton<GameManager>.Instance.GetComponent<Purchaser>().RestorePurchases();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GameManager.Instance.GetComponent<Purchaser>().RestorePurchases();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonPrivacyPolicy() {

@@ -9,7 +9,7 @@ public class PausePanelController : MonoBehaviour {
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit)) {
 					if (hit.transform.gameObject.name == this.gameObject.name) {
-						Singleton<GameManager>.Instance.ResumeGame();
+						GameManager.Instance.ResumeGame();
 					}
 				}
 			}
@@ -20,7 +20,7 @@ public class PausePanelController : MonoBehaviour {
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit)) {
 				if (hit.transform.gameObject.name == this.gameObject.name) {
-					Singleton<GameManager>.Instance.ResumeGame();
+					GameManager.Instance.ResumeGame();
 				}
 			}
 		}
@@ -28,18 +28,18 @@ public class PausePanelController : MonoBehaviour {
 	}
 
 	public void OnButtonOptions() {
-		Singleton<UIManager> .Instance.ShowOptions ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.ShowOptions ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonReplay() {
-		Singleton<UIManager>.Instance.ShowLoading ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.ShowLoading ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnTapToResume() {
-		Singleton<GameManager>.Instance.ResumeGame();
-		Singleton<UIManager>.Instance.ClosePause ();
+		GameManager.Instance.ResumeGame();
+		UIManager.Instance.ClosePause ();
 		Debug.Log ("Playing Screen");
 	}
 		

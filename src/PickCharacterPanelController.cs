@@ -17,25 +17,25 @@ public class PickCharacterPanelController : MonoBehaviour {
 	}
 
 	void Start () {
-		int selectedPlayerIndex = Singleton<GameManager> .Instance.GetSelectedPlayerIndex ();
+		int selectedPlayerIndex = GameManager.Instance.GetSelectedPlayerIndex ();
 		charactersScrollSnap.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>().StartingScreen = selectedPlayerIndex;
 
-		if (Singleton<GameManager> .Instance.numCoins >= Singleton<GameManager> .Instance.numCoinsToWinPrize) {
+		if (GameManager.Instance.numCoins >= GameManager.Instance.numCoinsToWinPrize) {
 			winPrizeButton.GetComponent<BlinkingButton>().StartBlinking ();
 		}	
 
-		Singleton<GameManager> .Instance.HideAdmobBannerAd ();
-		Singleton<GameManager>.Instance.GetComponent<Purchaser> ().OnIAPPurchasedUnlockSuccessfully += OnPurchasedUnlockCharacter;
+		GameManager.Instance.HideAdmobBannerAd ();
+		GameManager.Instance.GetComponent<Purchaser> ().OnIAPPurchasedUnlockSuccessfully += OnPurchasedUnlockCharacter;
 	}
 
 	void OnDisable() {
-		if (Singleton<GameManager> .Instance != null) {
-			Singleton<GameManager>.Instance.GetComponent<Purchaser> ().OnIAPPurchasedUnlockSuccessfully -= OnPurchasedUnlockCharacter;
+		if (GameManager.Instance != null) {
+			GameManager.Instance.GetComponent<Purchaser> ().OnIAPPurchasedUnlockSuccessfully -= OnPurchasedUnlockCharacter;
 		}
 	}
 
 	public void OnItemChanged(int itemIndex) {
-		GameObject playerPrefab = Singleton<GameManager> .Instance.playerPrefabs [itemIndex];
+		GameObject playerPrefab = GameManager.Instance.playerPrefabs [itemIndex];
 		bool isUnlocked = PlayerPrefs.GetInt (playerPrefab.GetComponent<Player> ().playerId, playerPrefab.GetComponent<Player> ().defaultUnlocked ? 1 : 0) == 1 ? true : false;
 		if (isUnlocked && itemIndex > 0) {
 			shareButton.SetActive (true);
@@ -70,9 +70,9 @@ public class PickCharacterPanelController : MonoBehaviour {
 	}
 
 	private void PopulateList() {
-		int numItem = Singleton<GameManager> .Instance.playerPrefabs.Length;
+		int numItem = GameManager.Instance.playerPrefabs.Length;
 		for (int i = 0; i < numItem; ++i) {
-			GameObject playerPrefab = Singleton<GameManager> .Instance.playerPrefabs [i];
+			GameObject playerPrefab = GameManager.Instance.playerPrefabs [i];
 			GameObject gi = Instantiate (characterListItemPrefab);
 			gi.transform.SetParent (scrollSnapContent.transform);
 			CharacterListItem cli = gi.GetComponent<CharacterListItem> ();
@@ -102,20 +102,20 @@ public class PickCharacterPanelController : MonoBehaviour {
 	}
 
 	public void OnButtonClose() {
-		Singleton<UIManager> .Instance.ClosePickCharacter ();
-		Singleton<GameManager> .Instance.ShowAdmobBannerAd ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.ClosePickCharacter ();
+		GameManager.Instance.ShowAdmobBannerAd ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonShare() {
 		PlayerPrefs.SetString (Constants.PrefKeySeletedPlayerId, currentSelectedItemId);
 		PlayerPrefs.Save ();
-		Singleton<GameManager> .Instance.NewGameAndShare ();
+		GameManager.Instance.NewGameAndShare ();
 	}
 
 	public void OnButtonWinPrize() {
-		Singleton<UIManager> .Instance.ClosePickCharacter ();
-		Singleton<UIManager> .Instance.ShowWinPrize ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.ClosePickCharacter ();
+		UIManager.Instance.ShowWinPrize ();
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 }

@@ -30,8 +30,8 @@ public class Player : Character
 
     void FixedUpdate()
     {
-        if (Singleton<GameManager>.Instance.isPaused ||
-            Singleton<GameManager>.Instance.isGameOver ||
+        if (GameManager.Instance.isPaused ||
+            GameManager.Instance.isGameOver ||
             state == State.DEAD)
         {
             weaponsContainer.SetActive(false);
@@ -41,10 +41,10 @@ public class Player : Character
 
         transform.Translate(moveSpeed * Vector3.forward * Time.fixedDeltaTime);
 
-        if (Singleton<GameManager>.Instance.isStarted)
+        if (GameManager.Instance.isStarted)
         {
-            float zrot = Singleton<GameManager>.Instance.touchInputValue * tiltAngle;
-            float yrot = Singleton<GameManager>.Instance.touchInputValue * turnSpeed;
+            float zrot = GameManager.Instance.touchInputValue * tiltAngle;
+            float yrot = GameManager.Instance.touchInputValue * turnSpeed;
 
             transform.rotation = Quaternion.Euler(0f, transform.eulerAngles.y + yrot, -zrot);
 
@@ -58,7 +58,7 @@ public class Player : Character
                 StartFiring();
             }
 
-            float pitch = MiscUtil.ConvertValueFromRange1ToRange2(Mathf.Abs(Singleton<GameManager>.Instance.touchInputValue), 0f, 1f, 1f, 2f);
+            float pitch = MiscUtil.ConvertValueFromRange1ToRange2(Mathf.Abs(GameManager.Instance.touchInputValue), 0f, 1f, 1f, 2f);
             engineAudioSource.pitch = pitch;
         }
         else
@@ -76,7 +76,7 @@ public class Player : Character
             for (int j = 0; j < 3; j++)
             {
                 var newFlyZone = Instantiate(flyZonePrefab) as GameObject;
-                newFlyZone.transform.parent = Singleton<GameManager>.Instance.mapContainer;
+                newFlyZone.transform.parent = GameManager.Instance.mapContainer;
                 newFlyZone.transform.position = new Vector3((i - 1) * size, 0f, (j - 1) * size);
                 newFlyZone.GetComponent<FlyZone>().row = i;
                 newFlyZone.GetComponent<FlyZone>().col = j;
@@ -159,16 +159,16 @@ public class Player : Character
         var mySequence = DOTween.Sequence();
         mySequence.PrependInterval(0.3f);
         mySequence.AppendCallback(() => {
-            Singleton<GameManager>.Instance.GetComponent<TakeScreenshot>().TakeGameOverScreenshot();
+            GameManager.Instance.GetComponent<TakeScreenshot>().TakeGameOverScreenshot();
         });
         mySequence.AppendInterval(1f);
         mySequence.AppendCallback(() => {
-            if (Singleton<GameManager>.Instance.score >= 5 &&
-                !Singleton<GameManager>.Instance.isRevived)
-                Singleton<GameManager>.Instance.GameOver1();
+            if (GameManager.Instance.score >= 5 &&
+                !GameManager.Instance.isRevived)
+                GameManager.Instance.GameOver1();
             else
-                Singleton<GameManager>.Instance.GameOver2();
-            Singleton<GameManager>.Instance.HideAdmobBannerAd();
+                GameManager.Instance.GameOver2();
+            GameManager.Instance.HideAdmobBannerAd();
         });
     }
 
@@ -177,7 +177,7 @@ public class Player : Character
         health = 1;
         BecomeInvincibleInSeconds(2);
         PlayEngineSound();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.engineStartSound);
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.engineStartSound);
     }
 
     public void BecomeInvincibleInSeconds(float seconds)
@@ -237,9 +237,9 @@ public class Player : Character
 
     void OnTriggerEnter(Collider other)
     {
-        if (!Singleton<GameManager>.Instance.isStarted ||
-            Singleton<GameManager>.Instance.isPaused ||
-            Singleton<GameManager>.Instance.isGameOver ||
+        if (!GameManager.Instance.isStarted ||
+            GameManager.Instance.isPaused ||
+            GameManager.Instance.isGameOver ||
             state == State.DEAD)
         {
             return;

@@ -14,7 +14,7 @@ public class Pokeball : MonoBehaviour
         jumpSeq.AppendInterval(3f);
         jumpSeq.Append(pokeballModel.DOLocalJump(pokeballModel.localPosition, 100f, 1, 0.25f));
         jumpSeq.AppendCallback(() => {
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.jumpSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.jumpSound);
         });
     }
 
@@ -30,15 +30,15 @@ public class Pokeball : MonoBehaviour
 
     void OnMouseDown()
     {
-        int numCoins = Singleton<GameManager>.Instance.numCoins;
-        int numCoinsToUnlock = Singleton<GameManager>.Instance.numCoinsToWinPrize;
+        int numCoins = GameManager.Instance.numCoins;
+        int numCoinsToUnlock = GameManager.Instance.numCoinsToWinPrize;
         if (numCoins >= numCoinsToUnlock)
         {
             OpenPokeball();
         }
         else
         {
-            Singleton<UIManager>.Instance.ShowShop();
+            UIManager.Instance.ShowShop();
         }
     }
 
@@ -56,22 +56,22 @@ public class Pokeball : MonoBehaviour
         });
         openSeq.AppendInterval(1f);
         openSeq.AppendCallback(() => {
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.punchSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.punchSound);
         });
         openSeq.Append(pokeballModel.DOPunchRotation(new Vector3(-10f, 20f, 10f), 0.5f, 10, 1f));
         openSeq.AppendInterval(2f);
         openSeq.AppendCallback(() => {
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.punchSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.punchSound);
         });
         openSeq.Append(pokeballModel.DOPunchRotation(new Vector3(10f, -20f, -10f), 0.5f, 10, 1f));
         openSeq.AppendInterval(2f);
         openSeq.AppendCallback(() => {
-            var slash = Instantiate(Singleton<UIManager>.Instance.slashParticlePrefab) as GameObject;
+            var slash = Instantiate(UIManager.Instance.slashParticlePrefab) as GameObject;
             slash.transform.parent = transform;
             slash.transform.localPosition = new Vector3(0f, 100f, 0f);
             slash.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.powerUpSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.powerUpSound);
         });
         openSeq.Join(pokeballModel.DOPunchRotation(new Vector3(10f, -20f, -10f), 0.5f, 10, 1f));
         openSeq.AppendInterval(2f);

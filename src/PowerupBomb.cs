@@ -6,8 +6,8 @@ public class PowerupBomb : Powerup
     {
         if (other.tag == "Player")
         {
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.pickupPowerupBombSound);
-            Singleton<GameManager>.Instance.DestroyVisibleObjectsAndScore(true);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.pickupPowerupBombSound);
+            GameManager.Instance.DestroyVisibleObjectsAndScore(true);
         }
 
         base.OnTriggerEnter(other);

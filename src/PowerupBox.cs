@@ -32,7 +32,7 @@ public class PowerupBox : HittableObject
 
     void Update() 
     {
-        if (!Singleton<GameManager>.Instance.isPaused)
+        if (!GameManager.Instance.isPaused)
         {
             transform.Translate(moveSpeed * Vector3.forward * Time.deltaTime);
         }
@@ -76,7 +76,7 @@ public class PowerupBox : HittableObject
         GameObject explosion = Instantiate(explosionPrefab, transform.position, transform.rotation) as GameObject;
         explosion.transform.parent = transform.parent;
 
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.crashWoodSound);
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.crashWoodSound);
         Destroy(gameObject);
     }
 

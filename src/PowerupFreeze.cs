@@ -10,7 +10,7 @@ public class PowerupFreeze : Powerup
     {
         if (other.tag == "Player")
         {
-            Singleton<GameManager>.Instance.FreezeEnemies(freezeDuration);
+            GameManager.Instance.FreezeEnemies(freezeDuration);
         }
 
         base.OnTriggerEnter(other);

@@ -12,26 +12,26 @@ public class RatePanelController : MonoBehaviour {
 		bkgPanel.DOLocalMoveY (-320, 0.5f)
 			.SetEase (Ease.OutBack).From ()
 			.OnComplete (() => {
-				Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonMoveSound);
+				SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonMoveSound);
 			});
 		okButtonText.text = string.Format ("OK! +{0}", numRewardedCoins);
 	}
 
 	public void OnButtonOk() {
 		OnButtonClose ();
-		Singleton<GameManager> .Instance.RateGame ();
-		Singleton<UIManager> .Instance.BurstCoins (numRewardedCoins);
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		GameManager.Instance.RateGame ();
+		UIManager.Instance.BurstCoins (numRewardedCoins);
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonLater() {
 		OnButtonClose ();
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 
 	public void OnButtonClose() {
-		Singleton<UIManager> .Instance.CloseRate ();
-		Singleton<GameManager> .Instance.shouldAskForRating = false;
-		Singleton<SoundManager> .Instance.PlaySfx (Singleton<SoundManager> .Instance.buttonClickSound);
+		UIManager.Instance.CloseRate ();
+		GameManager.Instance.shouldAskForRating = false;
+		SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonClickSound);
 	}
 }

@@ -20,19 +20,19 @@ public class RemindersPermissionPanelController : MonoBehaviour
             .From<Tweener>()
             .OnComplete(() =>
             {
-                Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonMoveSound);
+                SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonMoveSound);
             });
     }
 	
 	public void OnButtonOk()
     {
-        Singleton<GameManager>.Instance.RegisterForNotifications();
+        GameManager.Instance.RegisterForNotifications();
         PlayerPrefs.SetInt(Constants.PrefKeyNotifications, 1);
         PlayerPrefs.SetInt(Constants.PrefKeyIsNotificationPermissionAsked, 1);
         PlayerPrefs.Save();
 
-        Singleton<UIManager>.Instance.CloseRemindersPermission();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.CloseRemindersPermission();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
 
     }
 
@@ -42,7 +42,7 @@ public class RemindersPermissionPanelController : MonoBehaviour
         PlayerPrefs.SetInt(Constants.PrefKeyIsNotificationPermissionAsked, 1);
         PlayerPrefs.Save();
 
-        Singleton<UIManager>.Instance.CloseRemindersPermission();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.CloseRemindersPermission();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 }

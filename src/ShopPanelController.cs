@@ -22,17 +22,17 @@ public class ShopPanelController : MonoBehaviour
 
         // Remembered so that closing restores whatever pause state the game had, rather than
         // always unpausing.
-        pauseState = Singleton<GameManager>.Instance.isPaused;
-        Singleton<GameManager>.Instance.isPaused = true;
+        pauseState = GameManager.Instance.isPaused;
+        GameManager.Instance.isPaused = true;
 
-        Singleton<UIManager>.Instance.ShowCoinStat();
+        UIManager.Instance.ShowCoinStat();
 
 
-        bool isInitialized = Singleton<GameManager>.Instance.GetComponent<Purchaser>().IsInitialized();
+        bool isInitialized = GameManager.Instance.GetComponent<Purchaser>().IsInitialized();
         if (isInitialized)
         {
             // Update item prices
-            Product itemProdRemoveAds = Singleton<GameManager>.Instance.GetComponent<Purchaser>().GetProduct(Purchaser.kProductIDRemoveAds);
+            Product itemProdRemoveAds = GameManager.Instance.GetComponent<Purchaser>().GetProduct(Purchaser.kProductIDRemoveAds);
             string priceRemoveAds = itemProdRemoveAds.metadata.localizedPrice.ToString();
             // The symbol comes from the remove-ads product and is reused for the coins price
             // below.
@@ -40,7 +40,7 @@ public class ShopPanelController : MonoBehaviour
             removeAdsPriceText.text = string.Format("{0} {1}", currencySymbol, priceRemoveAds);
 
 
-            Product itemProdBuyCoins = Singleton<GameManager>.Instance.GetComponent<Purchaser>().GetProduct(Purchaser.kProductIDBuyCoins);
+            Product itemProdBuyCoins = GameManager.Instance.GetComponent<Purchaser>().GetProduct(Purchaser.kProductIDBuyCoins);
             string priceBuyCoins = itemProdBuyCoins.metadata.localizedPrice.ToString();
             coinsPriceText.text = string.Format("{0} {1}", currencySymbol, priceBuyCoins);
         }
@@ -53,7 +53,7 @@ public class ShopPanelController : MonoBehaviour
         }
 
 
-        bool isRewardedAvailable = Singleton<GameManager>.Instance.IsRewardedAdAvailable();
+        bool isRewardedAvailable = GameManager.Instance.IsRewardedAdAvailable();
         if (!isRewardedAvailable)
         {
             // This is checked only when the shop opens, so the button stays disabled for the
@@ -62,36 +62,36 @@ public class ShopPanelController : MonoBehaviour
             watchAdButton.GetComponent<RawImage>().color = Color.gray;
         }
 
-        Singleton<GameManager>.Instance.HideAdmobBannerAd();
+        GameManager.Instance.HideAdmobBannerAd();
     }
 
     public void OnButtonRemoveAds()
     {
-        Singleton<GameManager>.Instance.GetComponent<Purchaser>().BuyProductID(Purchaser.kProductIDRemoveAds);
+        GameManager.Instance.GetComponent<Purchaser>().BuyProductID(Purchaser.kProductIDRemoveAds);
         // Closes straight after the purchase request, which also restores the pause state and the
         // banner; buying coins keeps the shop open instead.
         OnButtonClose();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonBuyCoins()
     {
-        Singleton<GameManager>.Instance.GetComponent<Purchaser>().BuyProductID(Purchaser.kProductIDBuyCoins);
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        GameManager.Instance.GetComponent<Purchaser>().BuyProductID(Purchaser.kProductIDBuyCoins);
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonWatchAd()
     {
-        Singleton<GameManager>.Instance.ShowRewardedAd();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        GameManager.Instance.ShowRewardedAd();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonClose()
     {
-        Singleton<UIManager>.Instance.CloseShop();
-        Singleton<GameManager>.Instance.ShowAdmobBannerAd();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.CloseShop();
+        GameManager.Instance.ShowAdmobBannerAd();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
 
-        Singleton<GameManager>.Instance.isPaused = pauseState;
+        GameManager.Instance.isPaused = pauseState;
     }
 }

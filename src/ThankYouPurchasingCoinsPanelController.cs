@@ -10,12 +10,12 @@ public class ThankYouPurchasingCoinsPanelController : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        Singleton<GameManager>.Instance.HideAdmobBannerAd();
+        GameManager.Instance.HideAdmobBannerAd();
     }
 	
 	public void OnButtonClaimPurchase()
     {
-        Singleton<UIManager>.Instance.CloseThankYouPurchasingCoins();
-        Singleton<UIManager>.Instance.BurstCoins(1000);
+        UIManager.Instance.CloseThankYouPurchasingCoins();
+        UIManager.Instance.BurstCoins(1000);
     }
 }

@@ -10,12 +10,12 @@ public class ThankYouPurchasingRemoveAdsPanelController : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        Singleton<GameManager>.Instance.HideAdmobBannerAd();
+        GameManager.Instance.HideAdmobBannerAd();
 	}
 	
 
     public void OnButtonClaimPurchase()
     {
-        Singleton<UIManager>.Instance.CloseThankYouPurchasingRemoveAds();
+        UIManager.Instance.CloseThankYouPurchasingRemoveAds();
     }
 }

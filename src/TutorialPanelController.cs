@@ -53,12 +53,12 @@ public class TutorialPanelController : MonoBehaviour
 
         // Exactly one branch runs. A pending rating request takes priority, then more than one
         // replay shows a blinking rate button; the picker hint blinks only in the last branch.
-        if(Singleton<GameManager>.Instance.shouldAskForRating)
+        if(GameManager.Instance.shouldAskForRating)
         {
-            Singleton<UIManager>.Instance.ShowRate();
+            UIManager.Instance.ShowRate();
             rateButton.SetActive(false);
         } 
-        else if(Singleton<GameManager>.Instance.sessionReplayCount > 1)
+        else if(GameManager.Instance.sessionReplayCount > 1)
         {
             rateButton.transform.DOLocalMoveY(-700, 0.5f)
                 .SetEase(Ease.InOutBack)
@@ -70,7 +70,7 @@ public class TutorialPanelController : MonoBehaviour
         else
         {
             rateButton.SetActive(false);
-            if (Singleton<GameManager>.Instance.numCoins >= Singleton<GameManager>.Instance.numCoinsToWinPrize)
+            if (GameManager.Instance.numCoins >= GameManager.Instance.numCoinsToWinPrize)
             {
                 planePickerButton.GetComponent<BlinkingButton>().StartBlinking();
             }
@@ -109,29 +109,29 @@ public class TutorialPanelController : MonoBehaviour
 
     public void OnButtonPickCharacter()
     {
-        Singleton<UIManager>.Instance.ShowPickCharacter();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.ShowPickCharacter();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonOptions()
     {
-        Singleton<UIManager>.Instance.ShowOptions();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.ShowOptions();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonRate()
     {
-        Singleton<GameManager>.Instance.RateGame();
+        GameManager.Instance.RateGame();
     }
 
     public void OnButtonWinPrize()
     {
-        Singleton<UIManager>.Instance.ShowWinPrize();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.ShowWinPrize();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnTapScreen()
     {
-        Singleton<GameManager>.Instance.StartGame();
+        GameManager.Instance.StartGame();
     }
 }

@@ -57,13 +57,13 @@ public class UnlockCharacterPanelController : MonoBehaviour
             PlayerPrefs.SetInt(characterId, 1); // unlock character
             PlayerPrefs.Save();
 
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.unlockSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.unlockSound);
         }
-        GameObject fireworks = Instantiate(Singleton<UIManager>.Instance.fireCrackerParticlePrefab, character.transform.position, Quaternion.identity);
+        GameObject fireworks = Instantiate(UIManager.Instance.fireCrackerParticlePrefab, character.transform.position, Quaternion.identity);
         // Parenting through transform.parent keeps the world position the fireworks were spawned
         // at.
         fireworks.transform.parent = characterContainer.transform;
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.fireworksSound);
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.fireworksSound);
     }
 
     GameObject GetCharacterModel(int characterIndex)
@@ -71,11 +71,11 @@ public class UnlockCharacterPanelController : MonoBehaviour
         GameObject characterModelCopy = null;
 
 
-        int totalUnlockableCharacters = Singleton<GameManager>.Instance.playerPrefabs.Length;
+        int totalUnlockableCharacters = GameManager.Instance.playerPrefabs.Length;
         // An out-of-range index returns null and leaves the three fields unset.
         if (characterToUnlockIndex >= 0 && characterToUnlockIndex < totalUnlockableCharacters)
         {
-            GameObject characterToUnlock = Singleton<GameManager>.Instance.playerPrefabs[characterIndex];
+            GameObject characterToUnlock = GameManager.Instance.playerPrefabs[characterIndex];
             // Only the child named Model is copied, not the whole player prefab.
             characterModelCopy = Instantiate(characterToUnlock.transform.Find("Model").gameObject);
             characterModelCopy.transform.SetParent(characterContainer.transform);
@@ -91,22 +91,22 @@ public class UnlockCharacterPanelController : MonoBehaviour
     {
         PlayerPrefs.SetString(Constants.PrefKeySeletedPlayerId, characterId);
         PlayerPrefs.Save();
-        Singleton<GameManager>.Instance.NewGameAndShare();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        GameManager.Instance.NewGameAndShare();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonSelect()
     {
         PlayerPrefs.SetString(Constants.PrefKeySeletedPlayerId, characterId);
         PlayerPrefs.Save();
-        Singleton<GameManager>.Instance.NewGame();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        GameManager.Instance.NewGame();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 
     public void OnButtonClose()
     {
         // Starts a new game without changing the saved selection.
-        Singleton<GameManager>.Instance.NewGame();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        GameManager.Instance.NewGame();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 }

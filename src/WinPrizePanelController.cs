@@ -20,9 +20,9 @@ public class WinPrizePanelController : MonoBehaviour
 	void Start () 
     {
 
-        numCoinsToWinPrizeText.text = string.Format("{0}", Singleton<GameManager>.Instance.numCoinsToWinPrize);
+        numCoinsToWinPrizeText.text = string.Format("{0}", GameManager.Instance.numCoinsToWinPrize);
         
-        Singleton<UIManager>.Instance.ShowCoinStat();
+        UIManager.Instance.ShowCoinStat();
     }
 
     void OnEnable()
@@ -43,41 +43,41 @@ public class WinPrizePanelController : MonoBehaviour
         closeButton.SetActive(false);
         openPrizeButton.SetActive(false);
 
-        Singleton<UIManager>.Instance.HideCoinStat();
+        UIManager.Instance.HideCoinStat();
 
         // The deduction happens here, not in OnButtonOpenPrize: 250 coins with a 100 cost leaves
         // 150.
-        Singleton<GameManager>.Instance.numCoins -= Singleton<GameManager>.Instance.numCoinsToWinPrize;
-        Singleton<UIManager>.Instance.UpdateCoinScore();
+        GameManager.Instance.numCoins -= GameManager.Instance.numCoinsToWinPrize;
+        UIManager.Instance.UpdateCoinScore();
 
     }
 
     void OnOpenedPokeball()
     {
-        Singleton<UIManager>.Instance.HideAll();
+        UIManager.Instance.HideAll();
         EventManager.TriggerEvent("UnlockRandomCharacter");
     }
 
     public void OnButtonOpenPrize()
     {
-        int numCoins = Singleton<GameManager>.Instance.numCoins;
-        int numCoinsToWinPrize = Singleton<GameManager>.Instance.numCoinsToWinPrize;
+        int numCoins = GameManager.Instance.numCoins;
+        int numCoinsToWinPrize = GameManager.Instance.numCoinsToWinPrize;
         // An equal count is enough: 100 coins open a 100-coin prize.
         if (numCoins >= numCoinsToWinPrize)
         {
             EventManager.TriggerEvent("ClickedButtonOpenPokeball");
-            Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+            SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
         }
         else
         {
-            Singleton<UIManager>.Instance.ShowShop();
+            UIManager.Instance.ShowShop();
         }
     }
 
 
     public void OnButtonClose()
     {
-        Singleton<UIManager>.Instance.CloseWinPrize();
-        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+        UIManager.Instance.CloseWinPrize();
+        SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }
 }
