@@ -67,7 +67,7 @@ public class BackgroundController : MonoBehaviour
     {
         ClearOldBkg();
 		GetComponent<Camera>().backgroundColor = SkyColors.SkyColorDarkBlue;
-        var starFieldParticle = Instantiate(starFieldParticlePrefab) as GameObject;
+        var starFieldParticle = Instantiate(starFieldParticlePrefab);
         starFieldParticle.transform.SetParent(this.transform);
         starFieldParticle.transform.localPosition = Vector3.zero;
         starFieldParticle.transform.localRotation = Quaternion.identity;

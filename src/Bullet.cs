@@ -30,7 +30,7 @@ public class Bullet : MonoBehaviour {
 				SoundManager.Instance.PlaySfx(SoundManager.Instance.bulletHitSound);
 
 			// hit partilce
-			GameObject hitParticleClone = Instantiate (hitParticlePrefab, transform.position, transform.rotation) as GameObject;
+			GameObject hitParticleClone = Instantiate (hitParticlePrefab, transform.position, transform.rotation);
 			hitParticleClone.transform.parent = this.transform.parent;
 		}
 		GetComponent<PoolableObject>().RemoveFromPool();

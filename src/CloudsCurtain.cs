@@ -273,7 +273,7 @@ public class CloudsCurtain : MonoBehaviour
 
 				GameObject cloud = ProcedurallyGenerateCloud();
 				cloud.transform.position = transform.position + new Vector3(
-					(float) (-i) * (averageCloudSize.x / 2),
+					-i * (averageCloudSize.x / 2),
 					UnityEngine.Random.Range(1f, 1.5f),
 					(j - numCloudsPerColPerCurtain / 2) * (averageCloudSize.z / 2)
 				);
@@ -291,7 +291,7 @@ public class CloudsCurtain : MonoBehaviour
 
 				GameObject cloud = ProcedurallyGenerateCloud();
 				cloud.transform.position = transform.position + new Vector3(
-					(float) (i) * (averageCloudSize.x / 2),
+					i * (averageCloudSize.x / 2),
 					UnityEngine.Random.Range(1f, 1.5f),
 					(j - numCloudsPerColPerCurtain / 2) * (averageCloudSize.z / 2)
 				);

@@ -90,7 +90,7 @@ public class Enemy : Character
 		
 		moveSpeed = initialMoveSpeed + (initialMoveSpeed * percent);
 
-		health = (int)((float)initialHealth + ((float)initialHealth * percent));
+		health = (int)(initialHealth + (initialHealth * percent));
 		if (healthBar) {
 			healthBar.SetMaxHealth(health);
 		}

@@ -17,11 +17,11 @@ public class FreeGiftMapManager : MonoBehaviour
         SpawnGround();
 
         //Gift
-        GameObject gift = Instantiate(this.giftBox) as GameObject;
+        GameObject gift = Instantiate(this.giftBox);
         gift.GetComponent<GiftBox>().numRewardedCoins = giftValue;
 
         //Reward plane
-        GameObject rewardPlane = Instantiate(this.rewardPlane) as GameObject;
+        GameObject rewardPlane = Instantiate(this.rewardPlane);
 
         //Bring holder
         rewardPlane.transform.SetParent(mapHolder);

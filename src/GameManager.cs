@@ -260,7 +260,7 @@ public class GameManager : Singleton<GameManager>
         MiscUtil.DestroyChildren(UIManager.Instance.levelStat.transform);
         for (int i = 0; i < nextLevelNumKills; i++)
         {
-            GameObject clone = Instantiate(UIManager.Instance.planeImagePrefab) as GameObject;
+            GameObject clone = Instantiate(UIManager.Instance.planeImagePrefab);
             clone.transform.SetParent(UIManager.Instance.levelStat.transform);
             clone.transform.localScale = new Vector3(1, 1, 1);
         }
@@ -436,7 +436,7 @@ public class GameManager : Singleton<GameManager>
             MiscUtil.DestroyChildren(UIManager.Instance.levelStat.transform);
             for (int i = 0; i < nextLevelNumKills; i++)
             {
-                GameObject clone = Instantiate(UIManager.Instance.planeImagePrefab) as GameObject;
+                GameObject clone = Instantiate(UIManager.Instance.planeImagePrefab);
                 clone.transform.SetParent(UIManager.Instance.levelStat.transform);
                 clone.transform.localScale = new Vector3(1, 1, 1);
             }
@@ -858,7 +858,7 @@ public class GameManager : Singleton<GameManager>
         }
 
         GameObject clone = GetSelectedPlayerPrefab();
-        player = Instantiate(clone, Vector3.zero, Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0f, 360f), 0))) as GameObject;
+        player = Instantiate(clone, Vector3.zero, Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0f, 360f), 0)));
         player.transform.parent = mapContainer;
 
         Camera.main.GetComponent<FollowTarget>().Follow(player.transform);
@@ -919,11 +919,11 @@ public class GameManager : Singleton<GameManager>
             {
                 Vector3 spawningPoint = player.transform.position + MiscUtil.RandomPointOnCircleRing(6f, 10f);
                 Quaternion spawningDirection = Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0f, 360f), 0));
-                GameObject clone = Instantiate(woodBoxPrefab, spawningPoint, spawningDirection) as GameObject;
+                GameObject clone = Instantiate(woodBoxPrefab, spawningPoint, spawningDirection);
                 clone.transform.parent = mapContainer;
                 clone.GetComponent<PowerupBox>().IncreaseHealthByValue(currentLevel);
 
-                GameObject particles = GameObject.Instantiate(UIManager.Instance.hitParticlePrefab, spawningPoint, spawningDirection) as GameObject;
+                GameObject particles = GameObject.Instantiate(UIManager.Instance.hitParticlePrefab, spawningPoint, spawningDirection);
                 particles.transform.parent = mapContainer;
 
                 SoundManager.Instance.PlaySfx(SoundManager.Instance.popSound);

@@ -5,7 +5,7 @@ public class PausePanelController : MonoBehaviour {
 	void Update() {
 		if (Input.touchCount > 0) {
 			if (Input.GetTouch (0).phase == TouchPhase.Began) {
-				Ray ray = Camera.main.ScreenPointToRay((Vector3)Input.GetTouch(0).position);
+				Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
 				RaycastHit hit;
 				if (Physics.Raycast(ray, out hit)) {
 					if (hit.transform.gameObject.name == this.gameObject.name) {

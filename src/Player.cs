@@ -75,7 +75,7 @@ public class Player : Character
         {
             for (int j = 0; j < 3; j++)
             {
-                var newFlyZone = Instantiate(flyZonePrefab) as GameObject;
+                var newFlyZone = Instantiate(flyZonePrefab);
                 newFlyZone.transform.parent = GameManager.Instance.mapContainer;
                 newFlyZone.transform.position = new Vector3((i - 1) * size, 0f, (j - 1) * size);
                 newFlyZone.GetComponent<FlyZone>().row = i;

@@ -66,7 +66,7 @@ public class Pokeball : MonoBehaviour
         openSeq.Append(pokeballModel.DOPunchRotation(new Vector3(10f, -20f, -10f), 0.5f, 10, 1f));
         openSeq.AppendInterval(2f);
         openSeq.AppendCallback(() => {
-            var slash = Instantiate(UIManager.Instance.slashParticlePrefab) as GameObject;
+            var slash = Instantiate(UIManager.Instance.slashParticlePrefab);
             slash.transform.parent = transform;
             slash.transform.localPosition = new Vector3(0f, 100f, 0f);
             slash.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);

@@ -10,7 +10,7 @@ public class Powerup : EdibleObject
     {
         moveSpeed = UnityEngine.Random.Range(1f, 2f);
 
-		GameObject powerupParticle = Instantiate(powerupParticlePrefab, transform.position, transform.rotation) as GameObject;
+		GameObject powerupParticle = Instantiate(powerupParticlePrefab, transform.position, transform.rotation);
 		powerupParticle.transform.parent = transform;
     }
 

@@ -73,7 +73,7 @@ public class PowerupBox : HittableObject
         isCrashed = true;
 
         SpawnRandomPowerup();
-        GameObject explosion = Instantiate(explosionPrefab, transform.position, transform.rotation) as GameObject;
+        GameObject explosion = Instantiate(explosionPrefab, transform.position, transform.rotation);
         explosion.transform.parent = transform.parent;
 
         SoundManager.Instance.PlaySfx(SoundManager.Instance.crashWoodSound);
@@ -83,7 +83,7 @@ public class PowerupBox : HittableObject
     void SpawnRandomPowerup()
     {
         GameObject powerupPrefab = powerupPrefabs[Random.Range(0, powerupPrefabs.Length)];
-        GameObject powerup = Instantiate(powerupPrefab, transform.position, transform.rotation) as GameObject;
+        GameObject powerup = Instantiate(powerupPrefab, transform.position, transform.rotation);
         powerup.transform.parent = transform.parent;
     }
 

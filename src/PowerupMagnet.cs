@@ -9,7 +9,7 @@ public class PowerupMagnet : Powerup
     {
         if (other.tag == "Player")
         {
-            GameObject magnet = Instantiate(magnetPrefab) as GameObject;
+            GameObject magnet = Instantiate(magnetPrefab);
             magnet.GetComponent<DestroyByTime>().lifetime = magnetDuration;
             other.GetComponent<Player>().AddCoinMagnet(magnet);
         }

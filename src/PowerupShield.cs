@@ -9,7 +9,7 @@ public class PowerupShield : Powerup
     {
         if (other.tag == "Player")
         {
-            GameObject shield = Instantiate(shieldPrefab) as GameObject;
+            GameObject shield = Instantiate(shieldPrefab);
             shield.GetComponent<BlinkAndDestroy>().startWaitDuration = shieldDuration;
             other.GetComponent<Player>().AddShield(shield);
         }

@@ -17,7 +17,7 @@ public class RemindersPermissionPanelController : MonoBehaviour
         // position with a slight overshoot, and the move sound plays once it lands.
         bkgPanel.DOLocalMoveY(320f, 0.5f)
             .SetEase(Ease.OutBack)
-            .From<Tweener>()
+            .From()
             .OnComplete(() =>
             {
                 SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonMoveSound);

@@ -33,19 +33,19 @@ public class TutorialPanelController : MonoBehaviour
 
         logo.transform.DOLocalMoveY(640, 0.5f)
             .SetEase(Ease.InOutBack)
-            .From<Tweener>()
+            .From()
             .SetDelay(0.5f);
 
         // The arithmetic is integer up to the 120 offset: at 1080x1920, 640*1080/1920 gives 360,
         // halved to 180, for a start of -300, just off the left edge.
         leftButtonsGroup.transform.DOLocalMoveX(-640 * Screen.width / Screen.height / 2 - 120f, 0.5f)
             .SetEase(Ease.InOutBack)
-            .From<Tweener>()
+            .From()
             .SetDelay(0.5f);
 
         rightButtonsGroup.transform.DOLocalMoveX(640 * Screen.width / Screen.height / 2 + 120f, 0.5f)
             .SetEase(Ease.InOutBack)
-            .From<Tweener>()
+            .From()
             .SetDelay(0.5f);
 
 
@@ -62,7 +62,7 @@ public class TutorialPanelController : MonoBehaviour
         {
             rateButton.transform.DOLocalMoveY(-700, 0.5f)
                 .SetEase(Ease.InOutBack)
-                .From<Tweener>()
+                .From()
                 .SetDelay(1f);
 
             rateButton.GetComponent<BlinkingButton>().StartBlinking();

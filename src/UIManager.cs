@@ -104,7 +104,7 @@ public class UIManager : Singleton<UIManager>
 		if (panelNamesStack.Count > 0 && panelNamesStack[panelNamesStack.Count - 1].Equals(panelPrefab.name))
 			return null;
 
-		GameObject panelObject = GameObject.Instantiate(panelPrefab) as GameObject;
+		GameObject panelObject = GameObject.Instantiate(panelPrefab);
 		panelObject.name = panelPrefab.name;
 		panelObject.SetActive(true);
 		panelObject.transform.SetParent(uiCanvas.transform, false);
@@ -442,7 +442,7 @@ public class UIManager : Singleton<UIManager>
 			float randomScale = UnityEngine.Random.Range(1.5f, 2f);
 			var randomAngle = UnityEngine.Random.Range(0, 360);
 			Vector3 randomPosition = new Vector3(UnityEngine.Random.Range(-320, 320), UnityEngine.Random.Range(-240, 240), 0f);
-			var coinImgObj = Instantiate(coinImagePrefab) as GameObject;
+			var coinImgObj = Instantiate(coinImagePrefab);
 			coinImgObj.transform.SetParent (uiCanvas.transform);
 			coinImgObj.transform.localPosition = randomPosition;
 			coinImgObj.transform.localScale = new Vector3(randomScale, randomScale, randomScale);

@@ -14,7 +14,7 @@ public class WeatherManager : Singleton<WeatherManager>
 		if (Random.Range(0f, 1f) < chanceOfRain)
 		{
 			// Rain
-			GameObject rainFXObject = Instantiate(rainParticlePrefab) as GameObject;
+			GameObject rainFXObject = Instantiate(rainParticlePrefab);
 			rainFXObject.transform.SetParent(UIManager.Instance.weatherCanvas.transform);
 			rainFXObject.transform.localScale = new Vector3(1f, 1f, 1f);
 			rainFXObject.transform.localPosition = rainParticlePrefab.transform.position;
@@ -34,7 +34,7 @@ public class WeatherManager : Singleton<WeatherManager>
 		if (Random.Range(0f, 1f) < chanceOfSnow)
 		{
 			// Snow
-			GameObject snowFXObject = Instantiate(snowParticlePrefab) as GameObject;
+			GameObject snowFXObject = Instantiate(snowParticlePrefab);
 			snowFXObject.transform.SetParent(UIManager.Instance.weatherCanvas.transform);
 			snowFXObject.transform.localScale = new Vector3(1f, 1f, 1f);
 			snowFXObject.transform.localPosition = snowParticlePrefab.transform.position;
