@@ -31,8 +31,7 @@ public class CharacterListItem : MonoBehaviour {
 
             if (isInAppPurchase) {
                 if (GameManager.Instance.GetComponent<Purchaser>().IsInitialized()) {
-                    var productId = playerId;
-                    Product product = GameManager.Instance.GetComponent<Purchaser>().GetProduct(productId);
+                    Product product = GameManager.Instance.GetComponent<Purchaser>().GetProduct(playerId);
                     var priceText = product == null
                         ? string.Empty
                         : product.metadata.localizedPrice.ToString();
@@ -62,8 +61,7 @@ public class CharacterListItem : MonoBehaviour {
         rotator.speed = 0.25f;
         rotator.StopRotating();
 
-        var gameManager = GameManager.Instance;
-        int playerIndex = gameManager.GetSelectedPlayerIndex();
+        int playerIndex = GameManager.Instance.GetSelectedPlayerIndex();
         if (itemIndex == playerIndex) {
             SetFocus(true);
         }
@@ -161,8 +159,7 @@ public class CharacterListItem : MonoBehaviour {
 
     private void OnIAPInitialized() {
         if (!isUnlocked) {
-            var productId = playerId;
-            Product product = GameManager.Instance.GetComponent<Purchaser>().GetProduct(productId);
+            Product product = GameManager.Instance.GetComponent<Purchaser>().GetProduct(playerId);
             if (product == null) {
                 return;
             }

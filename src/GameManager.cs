@@ -857,8 +857,8 @@ public class GameManager : Singleton<GameManager>
             Destroy(player);
         }
 
-        GameObject clone = GetSelectedPlayerPrefab();
-        player = Instantiate(clone, Vector3.zero, Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0f, 360f), 0)));
+        GameObject playerPrefab = GetSelectedPlayerPrefab();
+        player = Instantiate(playerPrefab, Vector3.zero, Quaternion.Euler(new Vector3(0, UnityEngine.Random.Range(0f, 360f), 0)));
         player.transform.parent = mapContainer;
 
         Camera.main.GetComponent<FollowTarget>().Follow(player.transform);

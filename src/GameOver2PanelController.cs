@@ -65,14 +65,13 @@ public class GameOver2PanelController : MonoBehaviour {
 		bool isDailyRewardAvailable = GameManager.Instance.GetComponent<DailyRewardManager> ().IsDailyRewardAvailable ();
 		bool canWinPrize = GameManager.Instance.numCoins >= GameManager.Instance.numCoinsToWinPrize ? true : false;
 		bool canFreeGift = GameManager.Instance.GetComponent<GiftManager> ().IsFreeGiftAvailable ();
-		bool canWatchAd = false;
-		canWatchAd = Advertisement.IsReady ("video");
+		bool canWatchAd = Advertisement.IsReady ("video");
 
 		bool shouldAskForRating = GameManager.Instance.allTimeReplayCount > 10 && (isHighScore || GameManager.Instance.score > 300);
 
 		Sequence mySequence = DOTween.Sequence();
 		mySequence.AppendInterval (0.75f);
-		float i = 0.25f;
+		float duration = 0.25f;
 		if (shouldAskForRating) {
 			rateButton.SetActive (true);
 			rateButton.GetComponent<BlinkingButton>().StartBlinking ();
@@ -85,7 +84,7 @@ public class GameOver2PanelController : MonoBehaviour {
 				if (!canWatchAd) {
 					dailyRewardButton.GetComponent<BlinkingButton>().StartBlinking ();
 				}
-				mySequence.Append (dailyRewardButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
+				mySequence.Append (dailyRewardButton.transform.DOScale (0f, duration).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
 					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
@@ -97,7 +96,7 @@ public class GameOver2PanelController : MonoBehaviour {
 				if (!canWatchAd) {
 					winPrizeButton.GetComponent<BlinkingButton>().StartBlinking ();
 				}
-				mySequence.Append (winPrizeButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
+				mySequence.Append (winPrizeButton.transform.DOScale (0f, duration).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
 					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
@@ -114,7 +113,7 @@ public class GameOver2PanelController : MonoBehaviour {
 			if (canWatchAd && !isDailyRewardAvailable && !canFreeGift) {
 				watchAdButton.SetActive (true);
 				watchAdButton.GetComponent<BlinkingButton>().StartBlinking ();
-				mySequence.Append (watchAdButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
+				mySequence.Append (watchAdButton.transform.DOScale (0f, duration).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
 					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
@@ -125,7 +124,7 @@ public class GameOver2PanelController : MonoBehaviour {
 				if (!dailyRewardButton.activeSelf && !winPrizeButton.activeSelf && !canWatchAd) {
 					freeGiftButton.GetComponent<BlinkingButton>().StartBlinking ();
 				}
-				mySequence.Append (freeGiftButton.transform.DOScale (0f, i).SetEase (Ease.InExpo).From ());
+				mySequence.Append (freeGiftButton.transform.DOScale (0f, duration).SetEase (Ease.InExpo).From ());
 				mySequence.AppendCallback (() => {
 					SoundManager.Instance.PlaySfx (SoundManager.Instance.popSound);}
 				);
@@ -143,8 +142,8 @@ public class GameOver2PanelController : MonoBehaviour {
 	}
 
 	private void ShowBottomButtons() {
-		float i = 0.25f;
-		bottomButtonsGroup.DOLocalMoveY (-320, i).SetEase (Ease.InExpo).From ().OnComplete (() => {
+		float duration = 0.25f;
+		bottomButtonsGroup.DOLocalMoveY (-320, duration).SetEase (Ease.InExpo).From ().OnComplete (() => {
 			SoundManager.Instance.PlaySfx (SoundManager.Instance.buttonMoveSound);
 		});
 
@@ -153,8 +152,8 @@ public class GameOver2PanelController : MonoBehaviour {
 			polaroidImage.texture = polaroidTexture;
 
 			Sequence mySequence = DOTween.Sequence ();
-			mySequence.AppendInterval (i);
-			mySequence.Append (polaroid.transform.DOLocalMoveY (-320, i).SetEase (Ease.InOutBack).From ());
+			mySequence.AppendInterval (duration);
+			mySequence.Append (polaroid.transform.DOLocalMoveY (-320, duration).SetEase (Ease.InOutBack).From ());
 			mySequence.AppendCallback (() => {
 				polaroid.transform.DOLocalJump (polaroid.transform.localPosition, 4, 3, 0.5f, false).SetDelay (2f).SetLoops (-1);
 			});
